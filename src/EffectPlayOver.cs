@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class EffectPlayOver : MonoBehaviour
+{
+    public void OnParticleSystemStopped()
+    {
+        BaseManager<PoolMgr>.Instance.PushObj(gameObject);
+    }
+}
