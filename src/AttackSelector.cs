@@ -190,3 +190,13 @@ public class AttackSelector
         }
     }
 }
+
+/// <summary>
+/// 技能范围检测器类型（技能表f_skill_type）
+/// </summary>
+public enum E_Skill_Selector_Type
+{
+    Line,
+    Circle,
+    Sector,
+}

@@ -111,3 +111,30 @@ public class EventCenter : BaseManager<EventCenter>
         }
     }
 } 
+
+/// <summary>
+/// 事件类型 每个事件名对应一种参数形式（见各处的Add/Trigger）
+/// </summary>
+public enum E_EventType
+{
+    // 测试用：MonsterTest
+    E_Test,
+    E_Monster_Dead,
+    // 场景异步加载进度 float
+    E_SceneLoadChange,
+    // 输入 float / KeyCode / int
+    E_Input_Horizontal,
+    E_Input_Vertical,
+    E_Keyboard_Down,
+    E_Keyboard_Up,
+    E_Keyboard,
+    E_Mouse_Down,
+    E_Mouse_Up,
+    E_Mouse,
+    // 拾取物 PickThingObject
+    E_Pick_Thing,
+    // 最终门钥匙不足 int
+    E_Final_Door_Logic,
+    // 钥匙、技能书等重要交互 int
+    E_Important_Interactable,
+}

@@ -114,7 +114,7 @@ public class ImpactEffect {
             //显示数字
             UIManager.Instance.GetPanel<FightPanel>().DamageNumber(enemy, realDamage);
             //更新HP UI
-            if (enemy.roleType == E_RoleType.Player)
+            if (enemy.roleType == E_Role_Type.Player)
             {
                 UIManager.Instance.GetPanel<FightPanel>().UpdatePlayerHP(enemy.property.nowHP, enemy.property.maxHP);
             }
@@ -214,4 +214,19 @@ public class ImpactEffect {
             yield return null;
         }
     }
+}
+
+/// <summary>
+/// 技能攻击行为类型（技能表f_impact_Type中的编号从0开始）
+/// </summary>
+public enum E_Impact_Type
+{
+    Cost_Mana,
+    Get_Mana,
+    Make_Damage,
+    Get_SP,
+    Defend,
+    Dodge,
+    Max_Crit,
+    Time_SlowDown,
 }

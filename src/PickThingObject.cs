@@ -52,3 +52,13 @@ public class PickThingObject : MonoBehaviour
         canPick = true;
     }
 }
+
+/// <summary>
+/// 掉落物种类（表中f_thing_Type从0开始）
+/// </summary>
+public enum E_Pick_Thing_Type
+{
+    RecoverHP,
+    RecoverMP,
+    RecoverSP,
+}

@@ -221,3 +221,23 @@ public abstract class RoleObject : MonoBehaviour
     }
 
 }
+
+/// <summary>
+/// 角色类型
+/// </summary>
+public enum E_Role_Type
+{
+    Player,
+    Enemy,
+}
+
+/// <summary>
+/// 角色动作类型
+/// </summary>
+public enum E_Action_Type
+{
+    Idle,
+    Move,
+    Atk,
+    Dead,
+}

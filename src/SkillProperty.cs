@@ -107,3 +107,21 @@ public class SkillProperty
 
     }
 }
+
+/// <summary>
+/// 技能判定方式（技能表f_attack_Time_Type）：同一目标只受伤一次 / 可重复受伤
+/// </summary>
+public enum E_Attack_Time_Type
+{
+    Single,
+    Mutiple,
+}
+
+/// <summary>
+/// 受击表现（技能表f_hurt_Type）
+/// </summary>
+public enum E_Attack_Hurt_Type
+{
+    Red,
+    Camera_Shake,
+}
