@@ -33,9 +33,9 @@ public class MusicManager : BaseManager<MusicManager>
         for (int i = soundList.Count - 1; i >= 0; --i)
         {
             // Walks backward so that RemoveAt does not shift items not yet visited. Any tracked
-            // source whose isPlaying is false is recycled, whether it finished or was paused.
-            // Clearing clip first drops the reference to the clip.
-            if (!soundList[i].isPlaying)
+            // source whose isPlaying is false is recycled, whether it finished or was paused; one
+            // still waiting for its clip to load is kept. Clearing clip first drops the reference.
+            if (!soundList[i].isPlaying && soundList[i].clip != null)
             {
                 //解除音频文件占用
                 soundList[i].clip = null;
@@ -138,8 +138,8 @@ public class MusicManager : BaseManager<MusicManager>
         if (isSync)
         {
             // Loads "Sound/" + soundName, so "Jump" would load Sound/Jump. This synchronous path
-            // sets the clip before Play; with isSync false the clip is set in the load callback
-            // instead.
+            // sets the clip before Play; with isSync false the clip is set, and played, in the load
+            // callback instead.
             source.clip = BaseManager<ResMgr>.Instance.Load<AudioClip>("Sound/" + soundName);
         }
         else
@@ -147,6 +147,7 @@ public class MusicManager : BaseManager<MusicManager>
             BaseManager<ResMgr>.Instance.LoadAsync<AudioClip>("Sound/" + soundName, (resClip) =>
             {
                 source.clip = resClip;
+                source.Play();
             });
         }
         //设置是否循环
