@@ -274,13 +274,11 @@ namespace UnityEngine
         public static double timeAsDouble => Engine.time;
         public static float unscaledTime => (float)Engine.unscaledTime;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static int frameCount => Engine.frame;
     }
 
     public static class Debug
     {
         public static void Log(object message) => Host.Write(Engine.Describe(message));
-        public static void LogWarning(object message) => Host.Write("Warning: " + Engine.Describe(message));
         public static void LogError(object message)
         {
             Host.errors.Add(Engine.Describe(message));

@@ -67,7 +67,6 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public bool flipX;
-        public Color color = Color.white;
     }
 
     public class Camera : Behaviour

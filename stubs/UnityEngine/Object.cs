@@ -174,7 +174,6 @@ namespace UnityEngine
             get => enabledState;
             set { if (enabledState == value) return; enabledState = value; Engine.Refresh(this); }
         }
-        public bool isActiveAndEnabled => live;
     }
 
     public class MonoBehaviour : Behaviour
@@ -183,9 +182,7 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-        public void StopAllCoroutines() => Engine.StopCoroutines(this);
         public void Invoke(string methodName, float time) => Engine.invokes.Add(new Engine.PendingInvoke { owner = this, method = methodName, at = Time.timeAsDouble + time });
-        public void CancelInvoke() => Engine.invokes.RemoveAll(i => i.owner == this);
         public static void print(object message) => Debug.Log(message);
 
         internal override void EngineAwake() => Engine.Send(this, "Awake", null);
@@ -198,7 +195,7 @@ namespace UnityEngine
         internal override void EngineDestroy() => Engine.Send(this, "OnDestroy", null);
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         Transform parentTransform;
         internal readonly List<Transform> children = new List<Transform>();
@@ -219,9 +216,6 @@ namespace UnityEngine
         public Vector3 localScale { get => scale; set => scale = value; }
         public Vector3 up => Quaternion.AngleAxis(eulerAngles.z, Vector3.forward) * Vector3.up;
         public Transform root => parentTransform == null ? this : parentTransform.root;
-        public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
-        public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
         public Transform parent { get => parentTransform; set => SetParent(value, true); }
         public void SetParent(Transform p) => SetParent(p, true);
