@@ -36,6 +36,7 @@ namespace UnityEngine
         public void Play() { playing = true; startedAt = Time.unscaledTime; }
         public void Stop() => playing = false;
         public void Pause() => playing = false;
+        internal override void EngineDisable(bool deactivated) => playing = false;
     }
 
     public class ParticleSystem : Component
