@@ -49,7 +49,8 @@ namespace UnityEngine
         internal static void Simulate(float dt)
         {
             List<Collider2D> colliders = Live();
-            List<Collider2D> ground = colliders.Where(c => !c.isTrigger && c.attachedRigidbody == null).ToList();
+            Dictionary<Collider2D, Rigidbody2D> bodies = colliders.ToDictionary(c => c, c => c.attachedRigidbody);
+            List<Collider2D> ground = colliders.Where(c => !c.isTrigger && bodies[c] == null).ToList();
             foreach (Rigidbody2D body in Host.Objects().SelectMany(g => g.GetComponents<Rigidbody2D>()).ToList())
             {
                 body.velocity += gravity * body.gravityScale * dt;
@@ -66,7 +67,7 @@ namespace UnityEngine
                 {
                     Collider2D a = colliders[i], b = colliders[j];
                     if (!a.isTrigger && !b.isTrigger) continue;
-                    Rigidbody2D ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+                    Rigidbody2D ra = bodies[a], rb = bodies[b];
                     if ((ra == null && rb == null) || ra == rb) continue;
                     if (Overlap(a.bounds, b.bounds)) now.Add(a.id < b.id ? (a, b) : (b, a));
                 }
