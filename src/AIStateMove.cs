@@ -14,6 +14,7 @@ public class AIStateMove: AIStateBase
     private bool isCanMove;
     private float moveRangeMax;
     private float moveDistanceRangeX;
+    private Coroutine moveWaitCoroutine;
 
     public AIStateMove(AILogic logic) : base(logic)
     {
@@ -26,13 +27,13 @@ public class AIStateMove: AIStateBase
     public override void EnterAIState()
     {
         isCanMove = false;
-        // The timer runs on MonoMgr, so ExitAIState does not stop it, and each entry starts a
-        // fresh one.
-        MonoMgr.Instance.StartCoroutine(MoveWaitTime(moveWaitTime));
+        // The timer runs on MonoMgr; ExitAIState stops it, and each entry starts a fresh one.
+        moveWaitCoroutine = MonoMgr.Instance.StartCoroutine(MoveWaitTime(moveWaitTime));
     }
 
     public override void ExitAIState()
     {
+        MonoMgr.Instance.StopCoroutine(moveWaitCoroutine);
     }
 
     public override void UpdateAIState()

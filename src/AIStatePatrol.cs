@@ -22,6 +22,7 @@ public class AIStatePatrol : AIStateBase
     private int index;
     private Vector2 targetPos;
     private bool isWait;
+    private Coroutine edgeOrWallCoroutine;
     /// <summary>
     /// Starts true so the first update picks a target.
     /// </summary>
@@ -43,7 +44,10 @@ public class AIStatePatrol : AIStateBase
     }
     public override void ExitAIState()
     {
-        
+        if (edgeOrWallCoroutine != null)
+        {
+            MonoMgr.Instance.StopCoroutine(edgeOrWallCoroutine);
+        }
     }
     public override void UpdateAIState()
     {
@@ -68,7 +72,7 @@ public class AIStatePatrol : AIStateBase
 
                 if (aiLogic.enemy.physicCheck.isWallSide || aiLogic.enemy.physicCheck.isEdge)
                 {
-                    MonoMgr.Instance.StartCoroutine(WaitEdgeOrWall());
+                    edgeOrWallCoroutine = MonoMgr.Instance.StartCoroutine(WaitEdgeOrWall());
                 }
 
             }

@@ -95,7 +95,7 @@ public class AttackSelector
         float radius = float.Parse(rangeDate[2]);
 
         //检测范围内的碰撞体
-        Collider2D[] objectsInRange = Physics2D.OverlapCircleAll(skillCaster.position, radius);
+        Collider2D[] objectsInRange = Physics2D.OverlapCircleAll(new Vector2(skillCaster.position.x + offsetX, skillCaster.position.y + offsetY), radius);
         //遍历碰撞到的物体
         foreach (var obj in objectsInRange)
         {
@@ -124,7 +124,7 @@ public class AttackSelector
         float angle = float.Parse(rangeDate[3]);
 
         Collider2D[] objectsInRange = Physics2D.OverlapCircleAll(new Vector2(skillCaster.position.x + offsetX, skillCaster.position.y + offsetY), radius);
-        Vector3 rotatedEnd = Quaternion.AngleAxis(angle, Vector3.forward) * Vector3.down;
+        Vector3 rotatedEnd = Quaternion.AngleAxis(angle * (info.owner.GetComponentInChildren<SpriteRenderer>().flipX ? -1 : 1), Vector3.forward) * Vector3.down;
 
         Vector3 forwardDir = Quaternion.AngleAxis(0, Vector3.forward) * Vector3.down;
         DebugDrawSector(skillCaster, offsetX, offsetY, radius, rotatedEnd); // 绘制扇形边界
@@ -137,12 +137,13 @@ public class AttackSelector
 
                 if (roleObject != null)
                 {
-                    Vector2 toObj = (Vector2)obj.transform.position - (Vector2)skillCaster.position;
+                    Vector2 toObj = (Vector2)obj.transform.position - new Vector2(skillCaster.position.x + offsetX, skillCaster.position.y + offsetY);
 
                     float angleLeft = Vector2.Angle(forwardDir, toObj);
                     float angleRight = Vector2.Angle(rotatedEnd, toObj);
 
-                    if (angleLeft + angleRight <= angle)
+                    //扇形内的点两角之和等于angle，留出浮点误差
+                    if (angleLeft + angleRight <= angle + 0.01f)
                     {
                         Debug.Log(obj.name);
                         roleObjects.Add(roleObject);

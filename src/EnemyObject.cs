@@ -110,6 +110,9 @@ public class EnemyObject : RoleObject
         //雜兵敌人血量UIL逻辑实现
         if (isShowHP == true)
         {
+            //持续受击时重新计时
+            StopCoroutine(hideEnemyHPCoroutine);
+            hideEnemyHPCoroutine = StartCoroutine(HideEnemyHP(enemyHP));
             return;
         }
 
@@ -143,7 +146,7 @@ public class EnemyObject : RoleObject
     {
         roleAnimator.SetBool("isHit", true);
 
-        yield return new WaitForSeconds(hitDuration); //受击动作时间
+        yield return new WaitForSeconds(hitTime); //受击动作时间
 
         roleAnimator.SetBool("isHit", false);
     }
@@ -175,8 +178,13 @@ public class EnemyObject : RoleObject
     {
         isDead = true;
         roleAnimator.SetBool("isDead", true);
+        //血条还在显示时才放回，并停止隐藏计时，避免重复放回
+        if (isShowHP)
+        {
+            StopCoroutine(hideEnemyHPCoroutine);
+            BaseManager<PoolMgr>.Instance.PushObj(enemyHP);
+        }
         isShowHP = false;
-        BaseManager<PoolMgr>.Instance.PushObj(enemyHP);
 
         foreach (int thingID in enemyDropThings)
         {

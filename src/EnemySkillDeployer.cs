@@ -63,6 +63,7 @@ public class EnemySkillDeployer : MonoBehaviour
             isRunning = false;
             if (deactivationRequested)
             {
+                deactivationRequested = false;
                 this.gameObject.SetActive(false);
             }
         }

@@ -50,6 +50,8 @@ public class EnemySkillManager : MonoBehaviour
         callback?.Invoke(info);
         yield return new WaitForSeconds(info.f_durationTime);
         StoreSkillPrefab(info);
+        //已放回对象池，下次创建技能时不再重复放回
+        tempSkill = null;
     }
 
     public void StoreSkillPrefab(EnemySkillInfo info)

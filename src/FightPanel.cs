@@ -10,6 +10,8 @@ public class FightPanel : BasePanel
     public Image imgHPTop;
     public Image imgHPMiddle;
     private Coroutine updateCoroutine;
+    private Coroutine updateMPCoroutine;
+    private Coroutine updateEnemyHPCoroutine;
 
     //MP
     public Image imgMPTop;
@@ -26,6 +28,8 @@ public class FightPanel : BasePanel
     //闪避
     public Image imgPerfectDodge;
     public float buffTime = 0.5f;
+    private Coroutine perfectDefendCoroutine;
+    private Coroutine perfectDodgeCoroutine;
 
     //伤害数字
     private Coroutine DamageValueCoroutine;
@@ -69,8 +73,8 @@ public class FightPanel : BasePanel
     {
         imgMPTop.fillAmount = 0.5f*(float)nowMP / maxMP;
         //启动协程缓冲
-        if (updateCoroutine != null) { StopCoroutine(updateCoroutine); }
-        updateCoroutine = StartCoroutine(UpdateHpEffect(imgMPMiddle, imgMPTop));
+        if (updateMPCoroutine != null) { StopCoroutine(updateMPCoroutine); }
+        updateMPCoroutine = StartCoroutine(UpdateHpEffect(imgMPMiddle, imgMPTop));
     }
 
     /// <summary>
@@ -92,10 +96,12 @@ public class FightPanel : BasePanel
         switch(perfectType)
         {
             case "Defend":
-                StartCoroutine(UpdatePerfectDefend(info));
+                if (perfectDefendCoroutine != null) { StopCoroutine(perfectDefendCoroutine); }
+                perfectDefendCoroutine = StartCoroutine(UpdatePerfectDefend(info));
                 break;
             case "Dodge":
-                StartCoroutine(UpdatePerfectDodge(info));
+                if (perfectDodgeCoroutine != null) { StopCoroutine(perfectDodgeCoroutine); }
+                perfectDodgeCoroutine = StartCoroutine(UpdatePerfectDodge(info));
                 break;
         }
     }
@@ -138,8 +144,8 @@ public class FightPanel : BasePanel
         Image topImg = enemyHP.transform.Find("imgHPMiddle").GetComponent<Image>();
         middleImg.fillAmount = (float)enemyObject.property.nowHP / enemyObject.property.maxHP;
         //启动协程缓冲
-        if (updateCoroutine != null) { StopCoroutine(updateCoroutine); }
-        updateCoroutine = StartCoroutine(UpdateHpEffect(topImg, middleImg));
+        if (updateEnemyHPCoroutine != null) { StopCoroutine(updateEnemyHPCoroutine); }
+        updateEnemyHPCoroutine = StartCoroutine(UpdateHpEffect(topImg, middleImg));
     }
 
     /// <summary>
@@ -215,6 +221,8 @@ public class FightPanel : BasePanel
         callback?.Invoke(obj);
         yield return new WaitForSeconds(0.5f);
         BaseManager<PoolMgr>.Instance.PushObj(obj);
+        //已放回对象池，下次显示时不再重复放回
+        tempDamageValue = null;
     }
 
     public void UpdateItemPostion(GameObject obj, InteractableObject item)

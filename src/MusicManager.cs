@@ -139,13 +139,15 @@ public class MusicManager : BaseManager<MusicManager>
         {
             // Loads "Sound/" + soundName, so "Jump" would load Sound/Jump. This synchronous path
             // sets the clip before Play; with isSync false the clip is set, and played, in the load
-            // callback instead.
+            // callback instead, unless the source was recycled or given another clip meanwhile.
             source.clip = BaseManager<ResMgr>.Instance.Load<AudioClip>("Sound/" + soundName);
         }
         else
         {
             BaseManager<ResMgr>.Instance.LoadAsync<AudioClip>("Sound/" + soundName, (resClip) =>
             {
+                if (source == null || !source.gameObject.activeSelf || source.clip != null)
+                    return;
                 source.clip = resClip;
                 source.Play();
             });

@@ -106,11 +106,13 @@ public class PauseMenuPanel : BasePanel
     }
 
     /// <summary>
-    /// Resetting timeScale to 1 here resumes gameplay when the menu is hidden.
+    /// Resetting timeScale to 1 here resumes gameplay when the menu is hidden; a pause still
+    /// pending from ShowMe is cancelled first.
     /// </summary>
     public override void HideMe(UnityEngine.Events.UnityAction callBack)
     {
         base.HideMe(callBack);
+        CancelInvoke("PausePanel");
         Time.timeScale = 1;
     }
 

@@ -24,7 +24,14 @@ public class SceneMgr : BaseManager<SceneMgr>
     public void LoadScene(string sceneName, UnityAction callback = null)
     {
         SceneManager.LoadScene(sceneName);
-        callback?.Invoke();
+        //场景在这一帧结束时才加载完，加载完之后再执行回调
+        UnityAction<Scene, LoadSceneMode> onLoaded = null;
+        onLoaded = (scene, mode) =>
+        {
+            SceneManager.sceneLoaded -= onLoaded;
+            callback?.Invoke();
+        };
+        SceneManager.sceneLoaded += onLoaded;
     }
 
     /// <summary>

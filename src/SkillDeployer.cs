@@ -95,6 +95,7 @@ public abstract class SkillDeployer : MonoBehaviour
             isRunning = false;
             if (deactivationRequested)
             {
+                deactivationRequested = false;
                  gameObject.SetActive(false);
             }
         }
@@ -118,15 +119,18 @@ public abstract class SkillDeployer : MonoBehaviour
             {
                 //计算攻击目标
                 CalculateTargets();
-                foreach (var enemy in skillData.attackTargets)
+                List<RoleObject> targets = skillData.attackTargets;
+                foreach (var enemy in targets)
                 {
                     if (!alreadyHitEnemy.Contains(enemy))
                     {
-                        //伤害
+                        //伤害（只对这个新进入范围的敌人）
+                        skillData.attackTargets = new List<RoleObject> { enemy };
                         ImpactTargets(skillData.impactHit);
                         alreadyHitEnemy.Add(enemy);
                     }
                 }
+                skillData.attackTargets = targets;
 
                 //间隔
                 yield return new WaitForSeconds(skillData.atkInterval);
@@ -140,6 +144,7 @@ public abstract class SkillDeployer : MonoBehaviour
             isRunning = false;
             if (deactivationRequested)
             {
+                deactivationRequested = false;
                 gameObject.SetActive(false);
             }
         }

@@ -98,6 +98,8 @@ public class SkillManager : MonoBehaviour
 
 
         StoreSkillPrefab(info);
+        //已放回对象池，下次创建技能时不再重复放回
+        tempSkill = null;
     }
 
 

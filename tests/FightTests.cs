@@ -34,9 +34,13 @@ public class FightTests
     {
         if (Play.Fresh(this)) return;
         Play.NewGame();
-        EnemyObject enemy = Play.Face(1);
-        Play.Press(KeyCode.J, 0.3f);
-        Assert.Equal(20, enemy.property.nowHP);
+        EnemyObject enemy = Play.Face(1), other = Play.Enemy(2);
+        other.transform.position = enemy.transform.position - Vector3.right * 2;
+        Play.Press(KeyCode.J, 0);
+        Assert.True(Play.Until(() => enemy.property.nowHP < 30, 0.5f));
+        other.transform.position = enemy.transform.position;
+        Play.Run(0.25f);
+        Assert.Equal((20, 20), (enemy.property.nowHP, other.property.nowHP));
         Assert.Equal("10", Play.Text("UI/Component/txtDamageNumber"));
         Assert.True(Play.Shown("UI/Component/imgEnemyHP"));
         Assert.Equal(20f / 30, enemy.enemyHP.transform.Find("imgHPTop").GetComponent<UnityEngine.UI.Image>().fillAmount, 3);
@@ -53,6 +57,8 @@ public class FightTests
         Play.Press(KeyCode.J, 0.3f);
         Assert.Contains("释放技能 8", Play.Logged);
         Assert.Equal(20, enemy.property.nowHP);
+        Play.Run(1.5f);
+        Assert.True(enemy.enemyHP.activeSelf);
         Play.NoErrors();
         Assert.Superset(new[] { "Sword Attack 1", "Sword Attack 2", "Sword Attack 3" }.ToHashSet(), Play.heard);
     }
@@ -134,6 +140,14 @@ public class FightTests
         Play.Place(0);
         Play.Run(3);
         Assert.InRange(enemy.transform.position.x, -25.2f, -20.8f);
+
+        EnemySkillManager one = enemy.enemySkillManager, two = Play.Enemy(2).enemySkillManager;
+        one.GenerateSkill(one.enemySkillDic[1]);
+        Play.Run(1.1f);
+        two.GenerateSkill(two.enemySkillDic[2]);
+        one.GenerateSkill(one.enemySkillDic[1]);
+        Assert.NotSame(one.skillObj, two.skillObj);
+        Assert.True(two.skillObj.activeSelf);
         Play.NoErrors();
     }
 

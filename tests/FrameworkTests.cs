@@ -72,9 +72,11 @@ public class FrameworkTests
         Assert.Equal(progress.Count, progressAtCallback);
         Assert.True(monster == null);
         Assert.NotNull(Play.Panel<BeginPanel>());
-        bool loaded = false;
-        SceneMgr.Instance.LoadScene("MainMenu", () => loaded = true);
-        Assert.True(loaded);
+        GameObject old = new GameObject("Old");
+        bool? oldGoneAtCallback = null;
+        SceneMgr.Instance.LoadScene("MainMenu", () => oldGoneAtCallback = old == null);
+        Play.Run(0.1f);
+        Assert.True(oldGoneAtCallback);
         Play.NoErrors();
     }
 

@@ -171,6 +171,9 @@ public class MenuTests
         Play.Press(KeyCode.Escape);
         Assert.Null(Play.Panel<PauseMenuPanel>());
         Assert.Equal(1, Time.timeScale);
+        Play.Press(KeyCode.Escape, 0.12f);
+        Play.Press(KeyCode.Escape, 0.3f);
+        Assert.Equal(1, Time.timeScale);
 
         foreach (string close in new[] { "btnClose", "btnContinue" })
         {

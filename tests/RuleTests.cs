@@ -293,7 +293,36 @@ public class RuleTests
         music.PlaySound("Door Open 1", true, true);
         music.ClearSound();
         Assert.False(Play.Shown("Sound/soundObj"));
+        AudioSource waiting = null;
+        music.PlaySound("Sword Blocked 1", false, false, s => waiting = s);
+        music.ClearSound();
+        music.PlaySound("Chest Open 1", true, true, s => loop = s);
+        Play.Run(0.1f);
+        Assert.Same(waiting, loop);
+        Assert.Equal("Chest Open 1", loop.clip.name);
         Play.NoErrors();
+    }
+
+    [Fact]
+    public void SelectorsCentreCirclesAndSectorsOnTheOffsetTheCasterFaces()
+    {
+        if (Play.Fresh(this)) return;
+        PlayerObject player = Play.NewGame();
+        SkillProperty skill = player.GetComponent<SkillManager>().skills[2];
+        EnemyObject enemy = Play.Enemy(1);
+        bool Hits(E_Skill_Selector_Type type, string range, bool left, float ahead)
+        {
+            (skill.selectorType, skill.checkRange, player.roleSprite.flipX) = (type, range, left);
+            enemy.transform.position = player.transform.position + Vector3.right * (left ? -ahead : ahead);
+            return new AttackSelector().CheckAttackSelector(skill, player.transform).Contains(enemy);
+        }
+        foreach (bool left in new[] { false, true })
+        {
+            Assert.True(Hits(E_Skill_Selector_Type.Circle, "3,0,0.5", left, 3));
+            Assert.False(Hits(E_Skill_Selector_Type.Circle, "3,0,0.5", left, 0.5f));
+            Assert.True(Hits(E_Skill_Selector_Type.Sector, "2,2,3,45", left, 2.3f));
+            Assert.False(Hits(E_Skill_Selector_Type.Sector, "2,2,3,45", left, 1));
+        }
     }
 
     [Fact]

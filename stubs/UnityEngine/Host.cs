@@ -23,7 +23,7 @@ namespace UnityEngine
 
         internal static void Write(string line) => Output?.WriteLine(line);
 
-        public static void LoadScene(string name) => SceneManagement.SceneManager.LoadScene(name);
+        public static void LoadScene(string name) => SceneManagement.SceneManager.Switch(name);
 
         /// <summary>Runs frames at 60 a second for the given real time.</summary>
         public static void Run(float seconds)
@@ -266,8 +266,10 @@ namespace UnityEngine.SceneManagement
         static AsyncOperation loading;
         static string loadingName;
         public static string activeScene { get; private set; }
+        public static event Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
-        public static void LoadScene(string sceneName) => Switch(sceneName);
+        /// <summary>As in Unity, the scene is switched at the end of this frame, not at once.</summary>
+        public static void LoadScene(string sceneName) { LoadSceneAsync(sceneName).progress = 0.9f; }
 
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
@@ -288,12 +290,16 @@ namespace UnityEngine.SceneManagement
             done.isDone = true;
         }
 
-        static void Switch(string sceneName)
+        internal static void Switch(string sceneName)
         {
             foreach (GameObject root in Engine.roots.ToArray())
                 if (!root.keptOnLoad) Engine.DestroyNow(root);
             activeScene = sceneName;
             Host.SceneBuilder?.Invoke(sceneName);
+            sceneLoaded?.Invoke(new Scene { name = sceneName }, LoadSceneMode.Single);
         }
     }
+
+    public struct Scene { public string name; }
+    public enum LoadSceneMode { Single, Additive }
 }
