@@ -123,7 +123,9 @@ public class AttackSelector
         float radius = float.Parse(rangeDate[2]);
         float angle = float.Parse(rangeDate[3]);
 
-        Collider2D[] objectsInRange = Physics2D.OverlapCircleAll(new Vector2(skillCaster.position.x + offsetX, skillCaster.position.y + offsetY), radius);
+        //扇形圆心：骑士的坐标+偏移量
+        Vector2 center = new Vector2(skillCaster.position.x + offsetX, skillCaster.position.y + offsetY);
+        Collider2D[] objectsInRange = Physics2D.OverlapCircleAll(center, radius);
         Vector3 rotatedEnd = Quaternion.AngleAxis(angle * (info.owner.GetComponentInChildren<SpriteRenderer>().flipX ? -1 : 1), Vector3.forward) * Vector3.down;
 
         Vector3 forwardDir = Quaternion.AngleAxis(0, Vector3.forward) * Vector3.down;
@@ -137,7 +139,7 @@ public class AttackSelector
 
                 if (roleObject != null)
                 {
-                    Vector2 toObj = (Vector2)obj.transform.position - new Vector2(skillCaster.position.x + offsetX, skillCaster.position.y + offsetY);
+                    Vector2 toObj = (Vector2)obj.transform.position - center;
 
                     float angleLeft = Vector2.Angle(forwardDir, toObj);
                     float angleRight = Vector2.Angle(rotatedEnd, toObj);
