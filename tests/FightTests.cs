@@ -1,4 +1,4 @@
-// Jobs 7-10 and 12-14: moving, fighting, skills, the enemies' AI, their hits and their drops.
+// Moving, fighting, skills, the enemies' AI, their hits and their drops.
 using System.Linq;
 using UnityEngine;
 using Xunit;

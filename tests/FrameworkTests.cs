@@ -1,4 +1,4 @@
-// Job 24: the framework calls the game is built on.
+// The framework calls the game is built on.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Jobs 1-6, 19 and 20: the menus, panels, saves and settings, driven by clicks and keys.
+// The menus, panels, saves and settings, driven by clicks and keys.
 using System.IO;
 using System.Linq;
 using Cinemachine;

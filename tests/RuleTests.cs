@@ -1,4 +1,4 @@
-// The rules the jobs rest on: events, panels, pools, resources, AI states, skill tables, data,
+// The rules the game rests on: events, panels, pools, resources, AI states, skill tables, data,
 // music and damage.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Jobs 11, 15-18 and 21-23: the things in the level (book, chest, keys, doors, triggers) and sound.
+// The things in the level (book, chest, keys, doors, triggers) and sound.
 using System.Linq;
 using Cinemachine;
 using UnityEngine;
