@@ -41,7 +41,7 @@ public class EnemySkillDeployer : MonoBehaviour
         try
         {
             float atkTime = 0;
-            bool alreadyHitEnemy = false;
+            bool alreadyHitPlayer = false;
             GameObject warningObj = PoolMgr.Instance.GetObj("Enemy/WarningIcon");
             warningObj.transform.position = owner.transform.position + Vector3.up;
             yield return new WaitForSeconds(skillInfo.f_before_atk_Time);
@@ -49,10 +49,10 @@ public class EnemySkillDeployer : MonoBehaviour
             while (atkTime < skillInfo.f_atk_duration)
             {
                 PlayerObject player = RectangleCheckRange();
-                if (player != null && !alreadyHitEnemy)
+                if (player != null && !alreadyHitPlayer)
                 {
                     OnceDamage(player);
-                    alreadyHitEnemy = true;
+                    alreadyHitPlayer = true;
                 }
                 yield return new WaitForSeconds(skillInfo.f_atkInterval);
                 atkTime += skillInfo.f_atkInterval;

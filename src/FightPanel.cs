@@ -140,12 +140,12 @@ public class FightPanel : BasePanel
     public void UpdateEnemyHP(RoleObject enemyObject)
     {
         GameObject enemyHP = (enemyObject as EnemyObject).enemyHP;
-        Image middleImg = enemyHP.transform.Find("imgHPTop").GetComponent<Image>();
-        Image topImg = enemyHP.transform.Find("imgHPMiddle").GetComponent<Image>();
-        middleImg.fillAmount = (float)enemyObject.property.nowHP / enemyObject.property.maxHP;
+        Image topImg = enemyHP.transform.Find("imgHPTop").GetComponent<Image>();
+        Image middleImg = enemyHP.transform.Find("imgHPMiddle").GetComponent<Image>();
+        topImg.fillAmount = (float)enemyObject.property.nowHP / enemyObject.property.maxHP;
         //启动协程缓冲
         if (updateEnemyHPCoroutine != null) { StopCoroutine(updateEnemyHPCoroutine); }
-        updateEnemyHPCoroutine = StartCoroutine(UpdateHpEffect(topImg, middleImg));
+        updateEnemyHPCoroutine = StartCoroutine(UpdateHpEffect(middleImg, topImg));
     }
 
     /// <summary>
