@@ -71,7 +71,7 @@ public class FightPanel : BasePanel
     /// <param name="maxMP"></param>
     public void UpdatePlayerMP(int nowMP, int maxMP)
     {
-        imgMPTop.fillAmount = 0.5f*(float)nowMP / maxMP;
+        imgMPTop.fillAmount = 0.5f * nowMP / maxMP;
         //启动协程缓冲
         if (updateMPCoroutine != null) { StopCoroutine(updateMPCoroutine); }
         updateMPCoroutine = StartCoroutine(UpdateHpEffect(imgMPMiddle, imgMPTop));

@@ -178,7 +178,7 @@ public class MapManager : BaseManager<MapManager>
         string[] items = info.f_enemy_info.Split(",");
         for (int i = 0; i < items.Length; i++)
         {
-            string id = items[i].ToString();
+            string id = items[i];
             EnemyInfo enemyInfo;
             if (!string.IsNullOrEmpty(id))
             {

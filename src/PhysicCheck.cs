@@ -37,7 +37,7 @@ public class PhysicCheck : MonoBehaviour
     public void Check()
     {
         //检查地面
-        isGround = Physics2D.OverlapCircle((Vector2)transform.position, checkRaduis, groundLayer);
+        isGround = Physics2D.OverlapCircle(transform.position, checkRaduis, groundLayer);
         //墙壁检查
         isLeftWall = Physics2D.OverlapCircle((Vector2)transform.position + leftWallOffset, checkRaduis, groundLayer);
         isRightWall = Physics2D.OverlapCircle((Vector2)transform.position + rightWallOffset, checkRaduis, groundLayer);
