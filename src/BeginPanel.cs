@@ -15,7 +15,7 @@ public class BeginPanel : BasePanel
         btnStart.onClick.AddListener(() =>
         {
             //按钮音效
-            BaseManager<MusicManager>.Instance.PlaySound("Click - Activate 5", false);
+            MusicManager.Instance.PlaySound("Click - Activate 5", false);
             StartCoroutine(WaitForNew());
             
         });
@@ -23,7 +23,7 @@ public class BeginPanel : BasePanel
         //继续游戏
         btnContinue.onClick.AddListener(() =>
         {
-            BaseManager<MusicManager>.Instance.PlaySound("Click - Activate 5", false);
+            MusicManager.Instance.PlaySound("Click - Activate 5", false);
             //打开面板--存档查看
             UIManager.Instance.ShowPanel<LoadPanel>(E_UILayer.Middle);
         });
@@ -31,7 +31,7 @@ public class BeginPanel : BasePanel
         //设置面板
         btnSetting.onClick.AddListener(() =>
         {
-            BaseManager<MusicManager>.Instance.PlaySound("Click - Activate 5", false);
+            MusicManager.Instance.PlaySound("Click - Activate 5", false);
             //打开面板--游戏设置
             UIManager.Instance.ShowPanel<SettingPanel>(E_UILayer.Middle);
         });
@@ -39,7 +39,7 @@ public class BeginPanel : BasePanel
         //提示面板
         btnPrompt.onClick.AddListener(() =>
         {
-            BaseManager<MusicManager>.Instance.PlaySound("Click - Activate 5", false);
+            MusicManager.Instance.PlaySound("Click - Activate 5", false);
             //打开面板--提示
             UIManager.Instance.ShowPanel<PromptPanel>(E_UILayer.Middle);
         });
@@ -68,22 +68,22 @@ public class BeginPanel : BasePanel
     {
 
         //清空声音
-        BaseManager<MusicManager>.Instance.ClearSound();
+        MusicManager.Instance.ClearSound();
         //清空对象池
-        BaseManager<PoolMgr>.Instance.ClearPool();
+        PoolMgr.Instance.ClearPool();
 
-        BaseManager<SceneMgr>.Instance.LoadSceneAsyn("TestScene", () =>
+        SceneMgr.Instance.LoadSceneAsyn("TestScene", () =>
         {
             print("切换场景");
             UIManager.Instance.HidePanel<BeginPanel>(true);
 
             //清空地图管理器
-            BaseManager<MapManager>.Instance.MapDicClear();
+            MapManager.Instance.MapDicClear();
             //清空当前游戏数据
             GameDataManager.Instance.currentPlayerData = new PlayerData();
 
             //初始化地图
-            BaseManager<MapManager>.Instance.InitMap(1001, () =>
+            MapManager.Instance.InitMap(1001, () =>
             {
                 //打开战斗面板
                 if (UIManager.Instance.GetPanel<FightPanel>() == null)
@@ -105,7 +105,7 @@ public class BeginPanel : BasePanel
                 player.transform.position = new Vector2(float.Parse(posStr[0]), float.Parse(posStr[1]));
 
                 //更新虚拟相机，更新玩家，跟随对象
-                BaseManager<CameraManager>.Instance.InitVirtualCamera("FollowCamera", player);
+                CameraManager.Instance.InitVirtualCamera("FollowCamera", player);
 
                 //暂停时间，等待黑幕隐藏后恢复
                 Debug.Log("时间为0");

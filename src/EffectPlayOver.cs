@@ -4,6 +4,6 @@ public class EffectPlayOver : MonoBehaviour
 {
     public void OnParticleSystemStopped()
     {
-        BaseManager<PoolMgr>.Instance.PushObj(gameObject);
+        PoolMgr.Instance.PushObj(gameObject);
     }
 }

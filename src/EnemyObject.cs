@@ -116,7 +116,7 @@ public class EnemyObject : RoleObject
             return;
         }
 
-        enemyHP = BaseManager<PoolMgr>.Instance.GetObj("UI/Component/imgEnemyHP");
+        enemyHP = PoolMgr.Instance.GetObj("UI/Component/imgEnemyHP");
         enemyHP.transform.SetParent(UIManager.Instance.bottomLayer.transform);
         fightPanel.UpdateEnemyHPPostion(enemyHP, this);
         isShowHP = true; //用于判定当前敌人的血量信息已经被显示
@@ -156,7 +156,7 @@ public class EnemyObject : RoleObject
     {
         yield return new WaitForSeconds(hideInvokeTime);
         isShowHP = false;
-        BaseManager<PoolMgr>.Instance.PushObj(enemyHP);
+        PoolMgr.Instance.PushObj(enemyHP);
     }
 
     public override void Attack()
@@ -182,14 +182,14 @@ public class EnemyObject : RoleObject
         if (isShowHP)
         {
             StopCoroutine(hideEnemyHPCoroutine);
-            BaseManager<PoolMgr>.Instance.PushObj(enemyHP);
+            PoolMgr.Instance.PushObj(enemyHP);
         }
         isShowHP = false;
 
         foreach (int thingID in enemyDropThings)
         {
             InteractableChestInfo info = GameDataManager.Instance.chestInfoDic[thingID];
-            GameObject obj = BaseManager<PoolMgr>.Instance.GetObj(info.f_source_path);
+            GameObject obj = PoolMgr.Instance.GetObj(info.f_source_path);
             obj.transform.position = gameObject.transform.position + Vector3.up;
             obj.GetComponent<InteractableChest>().Init(info);
             obj.GetComponent<Rigidbody2D>().AddForce(new Vector2(UnityEngine.Random.Range(-5f, 5f), UnityEngine.Random.Range(0f, 4f)), ForceMode2D.Impulse);

@@ -190,9 +190,9 @@ public class FightPanel : BasePanel
     public void DamageNumber(RoleObject obj, int damageValue)
     {
         if (tempDamageValue != null) {
-            BaseManager<PoolMgr>.Instance.PushObj(tempDamageValue);
+            PoolMgr.Instance.PushObj(tempDamageValue);
         }
-        GameObject damageText = BaseManager<PoolMgr>.Instance.GetObj("UI/Component/txtDamageNumber");
+        GameObject damageText = PoolMgr.Instance.GetObj("UI/Component/txtDamageNumber");
         damageText.transform.SetParent(UIManager.Instance.bottomLayer.transform);
 
         Vector3 screenpoint = Camera.main.WorldToScreenPoint(obj.transform.position + Vector3.up * 1);
@@ -220,7 +220,7 @@ public class FightPanel : BasePanel
     {
         callback?.Invoke(obj);
         yield return new WaitForSeconds(0.5f);
-        BaseManager<PoolMgr>.Instance.PushObj(obj);
+        PoolMgr.Instance.PushObj(obj);
         //已放回对象池，下次显示时不再重复放回
         tempDamageValue = null;
     }

@@ -13,7 +13,7 @@ public class FinalPanel : BasePanel
         //继续游戏
         btnLoad.onClick.AddListener(() =>
         {
-            BaseManager<MusicManager>.Instance.PlaySound("Click - Activate 5", false);
+            MusicManager.Instance.PlaySound("Click - Activate 5", false);
             //打开存档面板
             UIManager.Instance.ShowPanel<LoadPanel>(E_UILayer.Middle);
         });
@@ -26,10 +26,10 @@ public class FinalPanel : BasePanel
             UIManager.Instance.CleanPanel<PauseMenuPanel>();
 
             //清空声音
-            BaseManager<MusicManager>.Instance.ClearSound();
+            MusicManager.Instance.ClearSound();
             //清空对象池
-            BaseManager<PoolMgr>.Instance.ClearPool();
-            BaseManager<SceneMgr>.Instance.LoadSceneAsyn("MainMenu", () =>
+            PoolMgr.Instance.ClearPool();
+            SceneMgr.Instance.LoadSceneAsyn("MainMenu", () =>
             {
                 UIManager.Instance.HidePanel<FightPanel>(true);
                 

@@ -101,7 +101,7 @@ public class ImpactEffect {
             {
                 enemy.Hit(0.3f);
             }
-            BaseManager<MusicManager>.Instance.PlaySound("Light Torch 1", false);
+            MusicManager.Instance.PlaySound("Light Torch 1", false);
 
             //实际伤害
             int realDamage = Mathf.CeilToInt(damage) - enemy.property.def;

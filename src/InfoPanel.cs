@@ -24,16 +24,16 @@ public class InfoPanel : BasePanel
     protected override void Awake()
     {
         base.Awake();
-        BaseManager<EventCenter>.Instance.AddEventListener<PickThingObject>(E_EventType.E_Pick_Thing, PickThingPopUpLogic);
-        BaseManager<EventCenter>.Instance.AddEventListener<int>(E_EventType.E_Final_Door_Logic, FinalDoorShowPanel);
-        BaseManager<EventCenter>.Instance.AddEventListener<int>(E_EventType.E_Important_Interactable, InteractableShowLogic);
+        EventCenter.Instance.AddEventListener<PickThingObject>(E_EventType.E_Pick_Thing, PickThingPopUpLogic);
+        EventCenter.Instance.AddEventListener<int>(E_EventType.E_Final_Door_Logic, FinalDoorShowPanel);
+        EventCenter.Instance.AddEventListener<int>(E_EventType.E_Important_Interactable, InteractableShowLogic);
     }
 
     private void OnDestroy()
     {
-        BaseManager<EventCenter>.Instance.RemoveEventListener<PickThingObject>(E_EventType.E_Pick_Thing, PickThingPopUpLogic);
-        BaseManager<EventCenter>.Instance.RemoveEventListener<int>(E_EventType.E_Final_Door_Logic, FinalDoorShowPanel);
-        BaseManager<EventCenter>.Instance.RemoveEventListener<int>(E_EventType.E_Important_Interactable, InteractableShowLogic);
+        EventCenter.Instance.RemoveEventListener<PickThingObject>(E_EventType.E_Pick_Thing, PickThingPopUpLogic);
+        EventCenter.Instance.RemoveEventListener<int>(E_EventType.E_Final_Door_Logic, FinalDoorShowPanel);
+        EventCenter.Instance.RemoveEventListener<int>(E_EventType.E_Important_Interactable, InteractableShowLogic);
     }
 
     public override void Init()
@@ -62,7 +62,7 @@ public class InfoPanel : BasePanel
         while (pickupQueue.Count > 0)
         {
             PickThingObject nextItem = pickupQueue.Dequeue();
-            GameObject pickupObj = BaseManager<PoolMgr>.Instance.GetObj("UI/Component/imgPopUp");
+            GameObject pickupObj = PoolMgr.Instance.GetObj("UI/Component/imgPopUp");
 
             pickupObj.transform.SetParent(UIManager.Instance.bottomLayer.transform, false);
             SetupPopupUI(pickupObj, nextItem);
@@ -90,7 +90,7 @@ public class InfoPanel : BasePanel
     private System.Collections.IEnumerator RestorePopUp(GameObject obj)
     {
         yield return new WaitForSeconds(1.5f);
-        BaseManager<PoolMgr>.Instance.PushObj(obj);
+        PoolMgr.Instance.PushObj(obj);
     }
 
     /// <summary>
@@ -98,7 +98,7 @@ public class InfoPanel : BasePanel
     /// </summary>
     public void FinalDoorShowPanel(int keyNum)
     {
-        GameObject panelObj = BaseManager<PoolMgr>.Instance.GetObj("UI/Component/imgFinalDoor");
+        GameObject panelObj = PoolMgr.Instance.GetObj("UI/Component/imgFinalDoor");
         panelObj.transform.position = new Vector3(0, 0, 0);
         panelObj.transform.SetParent(UIManager.Instance.bottomLayer.transform, false);
         Text txt = panelObj.transform.Find("txtCurrentKeyNum").GetComponent<Text>();
@@ -109,7 +109,7 @@ public class InfoPanel : BasePanel
     private System.Collections.IEnumerator RestoreFinalDoorPanel(GameObject obj, float time)
     {
         yield return new WaitForSeconds(time);
-        BaseManager<PoolMgr>.Instance.PushObj(obj);
+        PoolMgr.Instance.PushObj(obj);
     }
 
     /// <summary>
@@ -122,7 +122,7 @@ public class InfoPanel : BasePanel
         // 获得钥匙碰撞存档物或拾取物
         if (id == 104)
         {
-            GameObject pickupObj = BaseManager<PoolMgr>.Instance.GetObj("UI/Component/imgFinalDoor");
+            GameObject pickupObj = PoolMgr.Instance.GetObj("UI/Component/imgFinalDoor");
             pickupObj.transform.position = new Vector3(0, 0, 0);
             pickupObj.transform.SetParent(UIManager.Instance.bottomLayer.transform, false);
             Text txt = pickupObj.transform.Find("txtCurrentKeyNum").GetComponent<Text>();
@@ -131,7 +131,7 @@ public class InfoPanel : BasePanel
         }
         else if (id == 105)
         {
-            GameObject pickupObj = BaseManager<PoolMgr>.Instance.GetObj("UI/Component/imgFinalDoor");
+            GameObject pickupObj = PoolMgr.Instance.GetObj("UI/Component/imgFinalDoor");
             pickupObj.transform.position = new Vector3(0, 0, 0);
             pickupObj.transform.SetParent(UIManager.Instance.bottomLayer.transform, false);
             Text txt = pickupObj.transform.Find("txtCurrentKeyNum").GetComponent<Text>();

@@ -12,7 +12,7 @@ public class InputManager : BaseManager<InputManager>
 
     private InputManager() 
     {
-        SingletonAutoMono<MonoMgr>.Instance.AddUpdateListener(InputUpdate);
+        MonoMgr.Instance.AddUpdateListener(InputUpdate);
     }
 
     public void StartOrCloseInputManager(bool isStart)
@@ -37,9 +37,9 @@ public class InputManager : BaseManager<InputManager>
 
         // Sent on every active frame, even when the value is 0. Raw keyboard axes are -1, 0 or 1,
         // with no smoothing.
-        BaseManager<EventCenter>.Instance.EventTrigger<float>(E_EventType.E_Input_Horizontal,Input.GetAxisRaw("Horizontal"));
+        EventCenter.Instance.EventTrigger<float>(E_EventType.E_Input_Horizontal,Input.GetAxisRaw("Horizontal"));
 
-        BaseManager<EventCenter>.Instance.EventTrigger<float>(E_EventType.E_Input_Vertical,Input.GetAxisRaw("Vertical"));
+        EventCenter.Instance.EventTrigger<float>(E_EventType.E_Input_Vertical,Input.GetAxisRaw("Vertical"));
 
         CheckKeyCode(KeyCode.B);
         CheckKeyCode(KeyCode.N);
@@ -64,15 +64,15 @@ public class InputManager : BaseManager<InputManager>
     {
         if (Input.GetKeyDown(keyCode))
         {
-            BaseManager<EventCenter>.Instance.EventTrigger<KeyCode>(E_EventType.E_Keyboard_Down, keyCode);
+            EventCenter.Instance.EventTrigger<KeyCode>(E_EventType.E_Keyboard_Down, keyCode);
         }
         if (Input.GetKeyUp(keyCode))
         {
-            BaseManager<EventCenter>.Instance.EventTrigger<KeyCode>(E_EventType.E_Keyboard_Up, keyCode);
+            EventCenter.Instance.EventTrigger<KeyCode>(E_EventType.E_Keyboard_Up, keyCode);
         }
         if (Input.GetKey(keyCode))
         {
-            BaseManager<EventCenter>.Instance.EventTrigger<KeyCode>(E_EventType.E_Keyboard, keyCode);
+            EventCenter.Instance.EventTrigger<KeyCode>(E_EventType.E_Keyboard, keyCode);
         }
     }
 
@@ -84,15 +84,15 @@ public class InputManager : BaseManager<InputManager>
     {
         if (Input.GetMouseButtonDown(mouseID))
         {
-            BaseManager<EventCenter>.Instance.EventTrigger<int>(E_EventType.E_Mouse_Down, mouseID);
+            EventCenter.Instance.EventTrigger<int>(E_EventType.E_Mouse_Down, mouseID);
         }
         if (Input.GetMouseButtonUp(mouseID))
         {
-            BaseManager<EventCenter>.Instance.EventTrigger<int>(E_EventType.E_Mouse_Up, mouseID);
+            EventCenter.Instance.EventTrigger<int>(E_EventType.E_Mouse_Up, mouseID);
         }
         if (Input.GetMouseButton(mouseID))
         {
-            BaseManager<EventCenter>.Instance.EventTrigger<int>(E_EventType.E_Mouse, mouseID);
+            EventCenter.Instance.EventTrigger<int>(E_EventType.E_Mouse, mouseID);
         }
     }
 } 

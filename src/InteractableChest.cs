@@ -62,7 +62,7 @@ public class InteractableChest : InteractableObject
         }
 
         animator.SetTrigger("interactableTrigger");
-        BaseManager<MusicManager>.Instance.PlaySound("Chest Open 1", false);
+        MusicManager.Instance.PlaySound("Chest Open 1", false);
 
         //模拟宝箱掉落逻辑
         var rand = UnityEngine.Random.value;
@@ -71,7 +71,7 @@ public class InteractableChest : InteractableObject
             if (rand <= value.Value / 100)
             {
                 PickThingInfo pickThingInfo = GameDataManager.Instance.pickThingInfoDic[value.Key];
-                GameObject obj = BaseManager<PoolMgr>.Instance.GetObj(pickThingInfo.f_source_path);
+                GameObject obj = PoolMgr.Instance.GetObj(pickThingInfo.f_source_path);
                 obj.transform.position = gameObject.transform.position + Vector3.up;
                 obj.GetComponent<PickThingObject>().Init(pickThingInfo);
             }
@@ -83,9 +83,9 @@ public class InteractableChest : InteractableObject
     public void KeyNumEffect(PlayerObject player)
     {
         player.keyNum++;
-        BaseManager<MusicManager>.Instance.PlaySound("Achievement - Trophy 1", false);
-        BaseManager<EventCenter>.Instance.EventTrigger(E_EventType.E_Important_Interactable, id);
-        BaseManager<PoolMgr>.Instance.PushObj(this.gameObject);
+        MusicManager.Instance.PlaySound("Achievement - Trophy 1", false);
+        EventCenter.Instance.EventTrigger(E_EventType.E_Important_Interactable, id);
+        PoolMgr.Instance.PushObj(this.gameObject);
     }
 
     //用这个方式解锁技能
@@ -93,8 +93,8 @@ public class InteractableChest : InteractableObject
     {
         player.CanOnWall = true; //解锁跳跃功能
         player.canChangeClimbState = true;
-        BaseManager<MusicManager>.Instance.PlaySound("Achievement - Trophy 3", false);
-        BaseManager<EventCenter>.Instance.EventTrigger(E_EventType.E_Important_Interactable, id);
-        BaseManager<PoolMgr>.Instance.PushObj(this.gameObject);
+        MusicManager.Instance.PlaySound("Achievement - Trophy 3", false);
+        EventCenter.Instance.EventTrigger(E_EventType.E_Important_Interactable, id);
+        PoolMgr.Instance.PushObj(this.gameObject);
     }
 }

@@ -55,12 +55,12 @@ public class InteractableDoor : InteractableObject
     {
         RecordPartPlayerData();
 
-        BaseManager<MusicManager>.Instance.PlaySound("Door Open 1", false);
+        MusicManager.Instance.PlaySound("Door Open 1", false);
 
         UIManager.Instance.ShowPanel<FadePanel>(E_UILayer.Middle);
 
         //防止进入车门动画途中会被玩家强行调整视角，从而导致镜头位置更新
-        BaseManager<CameraManager>.Instance.StopCamera("FollowCamera");  
+        CameraManager.Instance.StopCamera("FollowCamera");  
         
         //传送动画及部分逻辑，因为进入门动画只需要针对玩家即可
         //场景卸载
@@ -73,15 +73,15 @@ public class InteractableDoor : InteractableObject
         yield return new WaitForSecondsRealtime(1f);
 
         //场景卸载
-        BaseManager<MapManager>.Instance.DisableMap(indoorMap, gameObject);
+        MapManager.Instance.DisableMap(indoorMap, gameObject);
         //场景加载，更新摄像机锚点
         obj.transform.position = outdoorPos;
-        BaseManager<MapManager>.Instance.EnableMap(outdoorMap);
+        MapManager.Instance.EnableMap(outdoorMap);
 
         //切换动画更平滑
         yield return new WaitForSecondsRealtime(0.5f);
 
-        BaseManager<CameraManager>.Instance.InitVirtualCamera("FollowCamera", obj);
+        CameraManager.Instance.InitVirtualCamera("FollowCamera", obj);
 
         yield return new WaitForSecondsRealtime(0.5f);
         UIManager.Instance.HidePanel<FadePanel>(true);
@@ -124,14 +124,14 @@ public class InteractableDoor : InteractableObject
         if (player.keyNum >= 3)//游戏通关，界面显示
         {
             FinalPanel panel = UIManager.Instance.ShowPanel<FinalPanel>(E_UILayer.Middle);
-            BaseManager<InputManager>.Instance.StartOrCloseInputManager(false);
+            InputManager.Instance.StartOrCloseInputManager(false);
             panel.txtTitle.text = "拿下！后面没活了";
-            BaseManager<MusicManager>.Instance.PlaySound("Achievement - Trophy 3", false);
+            MusicManager.Instance.PlaySound("Achievement - Trophy 3", false);
         }
         else
         {
-            BaseManager<MusicManager>.Instance.PlaySound("Disable Sound 2", false);
-            BaseManager<EventCenter>.Instance.EventTrigger(E_EventType.E_Final_Door_Logic, player.keyNum);
+            MusicManager.Instance.PlaySound("Disable Sound 2", false);
+            EventCenter.Instance.EventTrigger(E_EventType.E_Final_Door_Logic, player.keyNum);
         }
     }
 

@@ -46,7 +46,7 @@ public abstract class InteractableObject : MonoBehaviour
     {
         isCollide = false;
         canInteractable = false;
-        BaseManager<PoolMgr>.Instance.PushObj(interactableIcon);
+        PoolMgr.Instance.PushObj(interactableIcon);
         InterationImpact(player);
     }
 
@@ -61,7 +61,7 @@ public abstract class InteractableObject : MonoBehaviour
         //交互图片的状态与玩家对象是否检测到状态的交互对象接触有关
         if (other.CompareTag("Player"))
         {
-            interactableIcon = BaseManager<PoolMgr>.Instance.GetObj("UI/Component/imgInteractableIcon");
+            interactableIcon = PoolMgr.Instance.GetObj("UI/Component/imgInteractableIcon");
             interactableIcon.transform.SetParent(UIManager.Instance.bottomLayer.transform);
             fightPanel.UpdateItemPostion(interactableIcon, this);
             isCollide = true;
@@ -86,7 +86,7 @@ public abstract class InteractableObject : MonoBehaviour
         if (other.CompareTag("Player"))
         {
             isCollide = false;
-            BaseManager<PoolMgr>.Instance.PushObj(interactableIcon);
+            PoolMgr.Instance.PushObj(interactableIcon);
             //将当前对象移出检测碰撞盒中
             PlayerObject playerObject = other.gameObject.GetComponentInParent<PlayerObject>();
             playerObject.interactableObjectList.Remove(this);

@@ -50,7 +50,7 @@ public class LoadPanel : BasePanel
     {
         if (GameDataManager.Instance.CheckPlayerDataExists("PlayerData" + index))
         {
-            BaseManager<MusicManager>.Instance.PlaySound("Click - Activate 5", false);
+            MusicManager.Instance.PlaySound("Click - Activate 5", false);
 
             secondConfirmPanel = UIManager.Instance.ShowPanel<SecondConfirmForLoadPanel>(E_UILayer.Middle);
             secondConfirmPanel.gameObject.GetComponentInChildren<Text>().text = "是否从 存档" + index + " 开始游玩？";

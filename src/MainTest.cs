@@ -18,7 +18,7 @@ public class MainTest : MonoBehaviour
     private void Start()
     {
         UIManager.Instance.ShowPanel<BeginPanel>(E_UILayer.Middle);
-		BaseManager<MusicManager>.Instance.PlayBGMusic("MainMenu");
+		MusicManager.Instance.PlayBGMusic("MainMenu");
     }
 
     private void Update()

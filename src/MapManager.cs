@@ -24,7 +24,7 @@ public class MapManager : BaseManager<MapManager>
         //1.资源异步加载地图
         //2.主角位置初始化
         // 我可以给加载地图增加一个回调函数，在加载完地图之后，加载主角
-        BaseManager<ResMgr>.Instance.LoadAsync<GameObject>(info.f_source_map, (obj) =>
+        ResMgr.Instance.LoadAsync<GameObject>(info.f_source_map, (obj) =>
         {
             Debug.Log("Hello:" + obj);
             Object.Instantiate(obj);
@@ -42,7 +42,7 @@ public class MapManager : BaseManager<MapManager>
         //1.资源异步加载地图
         //2.主角位置初始化
         // 我可以给加载地图增加一个回调函数，在加载完地图之后，加载主角
-        BaseManager<ResMgr>.Instance.LoadAsync<GameObject>(info.f_source_map, (obj) =>
+        ResMgr.Instance.LoadAsync<GameObject>(info.f_source_map, (obj) =>
         {
             Debug.Log("Hello:" + obj);
             currentMap = Object.Instantiate(obj); //加载地图
@@ -134,7 +134,7 @@ public class MapManager : BaseManager<MapManager>
                 doorInfo = items[i].Split(",");
                 door = GameDataManager.Instance.doorInfoDic[int.Parse(doorInfo[0])];
 
-                BaseManager<ResMgr>.Instance.LoadAsync<GameObject>(door.f_source_path, (obj) =>
+                ResMgr.Instance.LoadAsync<GameObject>(door.f_source_path, (obj) =>
                 {
                     GameObject Door = Object.Instantiate(obj);
                     mapInteractObject.Add(Door);
@@ -159,7 +159,7 @@ public class MapManager : BaseManager<MapManager>
                 {
                     chest = GameDataManager.Instance.chestInfoDic[int.Parse(chestInfo)];
 
-                    BaseManager<ResMgr>.Instance.LoadAsync<GameObject>(chest.f_source_path, (obj) =>
+                    ResMgr.Instance.LoadAsync<GameObject>(chest.f_source_path, (obj) =>
                     {
                         GameObject Chest = Object.Instantiate(obj);
                         mapInteractObject.Add(Chest);
@@ -186,7 +186,7 @@ public class MapManager : BaseManager<MapManager>
                 {
                     enemyInfo = GameDataManager.Instance.enemyInfoDic[int.Parse(id)];
 
-                    BaseManager<ResMgr>.Instance.LoadAsync<GameObject>(enemyInfo.f_Source_path, (obj) =>
+                    ResMgr.Instance.LoadAsync<GameObject>(enemyInfo.f_Source_path, (obj) =>
                     {
                         GameObject Enemy = Object.Instantiate(obj);
                         mapInteractObject.Add(Enemy);

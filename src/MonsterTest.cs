@@ -15,8 +15,8 @@ public class MonsterTest : MonoBehaviour
 
     public void Dead()
     {
-        BaseManager<EventCenter>.Instance.EventTrigger<MonsterTest>(E_EventType.E_Monster_Dead, this);
-        BaseManager<EventCenter>.Instance.EventTrigger(E_EventType.E_Test);
+        EventCenter.Instance.EventTrigger<MonsterTest>(E_EventType.E_Monster_Dead, this);
+        EventCenter.Instance.EventTrigger(E_EventType.E_Test);
     }
 
     void Update()

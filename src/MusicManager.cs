@@ -24,7 +24,7 @@ public class MusicManager : BaseManager<MusicManager>
 
     private MusicManager() 
     { 
-        SingletonAutoMono<MonoMgr>.Instance.AddUpdateListener(Update);
+        MonoMgr.Instance.AddUpdateListener(Update);
     }
 
     private void Update()
@@ -40,7 +40,7 @@ public class MusicManager : BaseManager<MusicManager>
                 //解除音频文件占用
                 soundList[i].clip = null;
                 //放回到缓存池
-                BaseManager<PoolMgr>.Instance.PushObj(soundList[i].gameObject);
+                PoolMgr.Instance.PushObj(soundList[i].gameObject);
                 //移除
                 soundList.RemoveAt(i);
             }
@@ -131,7 +131,7 @@ public class MusicManager : BaseManager<MusicManager>
         //2.可以独立 用于2D音效
         //因此 可以考虑 使用 用空物体 来 装载 音效组件
         //得到音频声音播放组件
-        AudioSource source = BaseManager<PoolMgr>.Instance.GetObj("Sound/soundObj").GetComponent<AudioSource>();
+        AudioSource source = PoolMgr.Instance.GetObj("Sound/soundObj").GetComponent<AudioSource>();
         //如果 要播放新的音效 就 停止当前正在播放的音效
         source.Stop();
         //加载音频资源片段
@@ -140,11 +140,11 @@ public class MusicManager : BaseManager<MusicManager>
             // Loads "Sound/" + soundName, so "Jump" would load Sound/Jump. This synchronous path
             // sets the clip before Play; with isSync false the clip is set, and played, in the load
             // callback instead, unless the source was recycled or given another clip meanwhile.
-            source.clip = BaseManager<ResMgr>.Instance.Load<AudioClip>("Sound/" + soundName);
+            source.clip = ResMgr.Instance.Load<AudioClip>("Sound/" + soundName);
         }
         else
         {
-            BaseManager<ResMgr>.Instance.LoadAsync<AudioClip>("Sound/" + soundName, (resClip) =>
+            ResMgr.Instance.LoadAsync<AudioClip>("Sound/" + soundName, (resClip) =>
             {
                 if (source == null || !source.gameObject.activeSelf || source.clip != null)
                     return;
@@ -189,7 +189,7 @@ public class MusicManager : BaseManager<MusicManager>
             //解除占用
             source.clip = null;
             //放回缓存池
-            BaseManager<PoolMgr>.Instance.PushObj(source.gameObject);
+            PoolMgr.Instance.PushObj(source.gameObject);
         }
     }
 
@@ -227,7 +227,7 @@ public class MusicManager : BaseManager<MusicManager>
         {
             soundList[i].Stop();
             soundList[i].clip =  null;
-            BaseManager<PoolMgr>.Instance.PushObj(soundList[i].gameObject);
+            PoolMgr.Instance.PushObj(soundList[i].gameObject);
         }
         soundList.Clear();
     }

@@ -10,7 +10,7 @@ public class MusicTrigger : MonoBehaviour
     {
         coll = GetComponent<Collider2D>();
 
-        BaseManager<MusicManager>.Instance.InitMusicTrigger(this);
+        MusicManager.Instance.InitMusicTrigger(this);
     }
 
     private void OnTriggerEnter2D(Collider2D collision)
@@ -27,7 +27,7 @@ public class MusicTrigger : MonoBehaviour
         {
             Vector2 dir = (collision.transform.position - coll.bounds.center).normalized;
 
-            BaseManager<MusicManager>.Instance.SwapMusic(musicOnLeft, musicOnRight, dir);
+            MusicManager.Instance.SwapMusic(musicOnLeft, musicOnRight, dir);
         }
     }
 }

@@ -23,43 +23,43 @@ public class PauseMenuPanel : BasePanel
     {
         btnClose.onClick.AddListener(() =>
         {
-            BaseManager<MusicManager>.Instance.PlaySound("Click - Activate 5", false);
+            MusicManager.Instance.PlaySound("Click - Activate 5", false);
             UIManager.Instance.HidePanel<PauseMenuPanel>();
         });
 
         btnContinue.onClick.AddListener(() =>
         {
-            BaseManager<MusicManager>.Instance.PlaySound("Click - Activate 5", false);
+            MusicManager.Instance.PlaySound("Click - Activate 5", false);
             UIManager.Instance.HidePanel<PauseMenuPanel>();
         });
 
         btnBackPack.onClick.AddListener(() =>
         {
-            BaseManager<MusicManager>.Instance.PlaySound("Click - Activate 5", false);
+            MusicManager.Instance.PlaySound("Click - Activate 5", false);
             UIManager.Instance.ShowPanel<PromptPanel>(E_UILayer.Middle);
         });
 
         btnSave.onClick.AddListener(() =>
         {
-            BaseManager<MusicManager>.Instance.PlaySound("Click - Activate 5", false);
+            MusicManager.Instance.PlaySound("Click - Activate 5", false);
             UIManager.Instance.ShowPanel<SavePanel>(E_UILayer.Middle);
-            BaseManager<InputManager>.Instance.StartOrCloseInputManager(false);
+            InputManager.Instance.StartOrCloseInputManager(false);
             StartCoroutine(InteractableRecoveryCoroutine<SavePanel>());
         });
 
         btnLoad.onClick.AddListener(() =>
         {
-            BaseManager<MusicManager>.Instance.PlaySound("Click - Activate 5", false);
+            MusicManager.Instance.PlaySound("Click - Activate 5", false);
             UIManager.Instance.ShowPanel<LoadPanel>(E_UILayer.Middle);
-            BaseManager<InputManager>.Instance.StartOrCloseInputManager(false);
+            InputManager.Instance.StartOrCloseInputManager(false);
             StartCoroutine(InteractableRecoveryCoroutine<LoadPanel>());
         });
 
         btnSetting.onClick.AddListener(() =>
         {
-            BaseManager<MusicManager>.Instance.PlaySound("Click - Activate 5", false);
+            MusicManager.Instance.PlaySound("Click - Activate 5", false);
             UIManager.Instance.ShowPanel<SettingPanel>(E_UILayer.Middle);
-            BaseManager<InputManager>.Instance.StartOrCloseInputManager(false);
+            InputManager.Instance.StartOrCloseInputManager(false);
             StartCoroutine(InteractableRecoveryCoroutine<SettingPanel>());
         });
 
@@ -70,11 +70,11 @@ public class PauseMenuPanel : BasePanel
         {
             UIManager.Instance.ShowPanel<FadePanel>(E_UILayer.System);
             UIManager.Instance.CleanPanel<PauseMenuPanel>();
-            BaseManager<MusicManager>.Instance.ClearSound();
-            BaseManager<PoolMgr>.Instance.ClearPool();
+            MusicManager.Instance.ClearSound();
+            PoolMgr.Instance.ClearPool();
             
             // 主菜单 加载场景，隐藏战斗画面
-            BaseManager<SceneMgr>.Instance.LoadSceneAsyn("MainMenu", () =>
+            SceneMgr.Instance.LoadSceneAsyn("MainMenu", () =>
             {
                 UIManager.Instance.HidePanel<FightPanel>(true);
                 UIManager.Instance.HidePanel<FadePanel>(true);
@@ -124,6 +124,6 @@ public class PauseMenuPanel : BasePanel
     private IEnumerator InteractableRecoveryCoroutine<T>() where T : BasePanel
     {
         yield return new WaitUntil(() => UIManager.Instance.GetPanel<T>() == null);
-        BaseManager<InputManager>.Instance.StartOrCloseInputManager(true);
+        InputManager.Instance.StartOrCloseInputManager(true);
     }
 }

@@ -42,8 +42,8 @@ public class PickThingObject : MonoBehaviour
 
         if (other.CompareTag("Player"))
         {
-            BaseManager<EventCenter>.Instance.EventTrigger<PickThingObject>(E_EventType.E_Pick_Thing, this);
-            BaseManager<PoolMgr>.Instance.PushObj(gameObject);
+            EventCenter.Instance.EventTrigger<PickThingObject>(E_EventType.E_Pick_Thing, this);
+            PoolMgr.Instance.PushObj(gameObject);
         }
     }
 

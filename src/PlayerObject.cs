@@ -77,7 +77,7 @@ public class PlayerObject : RoleObject
     protected override void Awake()
     {
         base.Awake();
-        BaseManager<InputManager>.Instance.StartOrCloseInputManager(true);
+        InputManager.Instance.StartOrCloseInputManager(true);
         GetController();
         player = this;
 
@@ -190,7 +190,7 @@ public class PlayerObject : RoleObject
             return;
         roleAnimator.SetTrigger("jumpTrigger");
         rb.AddForce(transform.up * jumpForce, ForceMode2D.Impulse);
-        GameObject obj = BaseManager<PoolMgr>.Instance.GetObj("Effect/JumpEff");
+        GameObject obj = PoolMgr.Instance.GetObj("Effect/JumpEff");
         obj.transform.position = transform.position;
         obj.GetComponent<ParticleSystem>().Play();
         
@@ -329,7 +329,7 @@ public class PlayerObject : RoleObject
             roleAnimator.SetTrigger("dodgeTrigger");
         }
 
-        BaseManager<MusicManager>.Instance.PlaySound("Slide - Swoosh 2", false);
+        MusicManager.Instance.PlaySound("Slide - Swoosh 2", false);
 
         roleAnimator.SetBool("isDodge", true);
 
@@ -440,7 +440,7 @@ public class PlayerObject : RoleObject
     public override void Dead()
     {
         isDead = true;
-        BaseManager<InputManager>.Instance.StartOrCloseInputManager(false);
+        InputManager.Instance.StartOrCloseInputManager(false);
 
         UIManager.Instance.ShowPanel<FinalPanel>(E_UILayer.Middle);
     }
@@ -494,13 +494,13 @@ public class PlayerObject : RoleObject
             switch (count)
             {
                 case 5:
-                    BaseManager<MusicManager>.Instance.PlaySound("Sword Attack 1", false);
+                    MusicManager.Instance.PlaySound("Sword Attack 1", false);
                     break;
                 case 6:
-                    BaseManager<MusicManager>.Instance.PlaySound("Sword Attack 2", false);
+                    MusicManager.Instance.PlaySound("Sword Attack 2", false);
                     break;
                 case 7:
-                    BaseManager<MusicManager>.Instance.PlaySound("Sword Attack 3", false);
+                    MusicManager.Instance.PlaySound("Sword Attack 3", false);
                     break;
                 default:
                     break;
@@ -514,7 +514,7 @@ public class PlayerObject : RoleObject
         if (activePerfectDefend)
         {
             Debug.Log("已触发 瞬防，不可再次触发");
-            GameObject obj = BaseManager<PoolMgr>.Instance.GetObj("Effect/DefendEff");
+            GameObject obj = PoolMgr.Instance.GetObj("Effect/DefendEff");
             obj.transform.position = transform.position + Vector3.up * 0.6f;
         }
         else
@@ -522,7 +522,7 @@ public class PlayerObject : RoleObject
             print("释放技能 11 瞬防");
             if (skillManager.PrepareSkill(skillManager.skills[11])) // 技能可以释放
             {
-                BaseManager<MusicManager>.Instance.PlaySound("Sword Blocked 1", false);
+                MusicManager.Instance.PlaySound("Sword Blocked 1", false);
                 skillManager.GenerateSkill(skillManager.skills[11]);
             }
         }
@@ -539,7 +539,7 @@ public class PlayerObject : RoleObject
             print("释放技能 12 瞬闪");
             if (skillManager.PrepareSkill(skillManager.skills[12])) // 技能可以释放
             {
-                BaseManager<MusicManager>.Instance.PlaySound("Sword Unsheath 2", false);
+                MusicManager.Instance.PlaySound("Sword Unsheath 2", false);
                 skillManager.GenerateSkill(skillManager.skills[12]);
             }
         }
@@ -547,17 +547,17 @@ public class PlayerObject : RoleObject
     #region 输入处理
     public void GetController()
     {
-        BaseManager<EventCenter>.Instance.AddEventListener<float>(E_EventType.E_Input_Horizontal, CheckX);
-        BaseManager<EventCenter>.Instance.AddEventListener<float>(E_EventType.E_Input_Vertical, CheckY);
-        BaseManager<EventCenter>.Instance.AddEventListener<KeyCode>(E_EventType.E_Keyboard_Down, CheckKeyDown);
-        BaseManager<EventCenter>.Instance.AddEventListener<PickThingObject>(E_EventType.E_Pick_Thing, PickThingLogic);
+        EventCenter.Instance.AddEventListener<float>(E_EventType.E_Input_Horizontal, CheckX);
+        EventCenter.Instance.AddEventListener<float>(E_EventType.E_Input_Vertical, CheckY);
+        EventCenter.Instance.AddEventListener<KeyCode>(E_EventType.E_Keyboard_Down, CheckKeyDown);
+        EventCenter.Instance.AddEventListener<PickThingObject>(E_EventType.E_Pick_Thing, PickThingLogic);
     }
     public void RemoveController()
     {
-        BaseManager<EventCenter>.Instance.RemoveEventListener<float>(E_EventType.E_Input_Horizontal, CheckX);
-        BaseManager<EventCenter>.Instance.RemoveEventListener<float>(E_EventType.E_Input_Vertical, CheckY);
-        BaseManager<EventCenter>.Instance.RemoveEventListener<KeyCode>(E_EventType.E_Keyboard_Down, CheckKeyDown);
-        BaseManager<EventCenter>.Instance.RemoveEventListener<PickThingObject>(E_EventType.E_Pick_Thing, PickThingLogic);
+        EventCenter.Instance.RemoveEventListener<float>(E_EventType.E_Input_Horizontal, CheckX);
+        EventCenter.Instance.RemoveEventListener<float>(E_EventType.E_Input_Vertical, CheckY);
+        EventCenter.Instance.RemoveEventListener<KeyCode>(E_EventType.E_Keyboard_Down, CheckKeyDown);
+        EventCenter.Instance.RemoveEventListener<PickThingObject>(E_EventType.E_Pick_Thing, PickThingLogic);
     }
 
     public void CheckX(float value)

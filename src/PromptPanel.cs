@@ -13,7 +13,7 @@ public class PromptPanel : BasePanel
     {
         btnClose.onClick.AddListener(() =>
         {
-            BaseManager<MusicManager>.Instance.PlaySound("Click - Activate 5", false);
+            MusicManager.Instance.PlaySound("Click - Activate 5", false);
             UIManager.Instance.HidePanel<PromptPanel>();
         });        
     }

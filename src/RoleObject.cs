@@ -181,7 +181,7 @@ public abstract class RoleObject : MonoBehaviour
                     role.KnockBack(info.f_knock_xSpeed * (role.transform.position.x >= this.transform.position.x ? 1 : -1), info.f_knock_yForce);
                 }
 
-                GameObject obj = BaseManager<PoolMgr>.Instance.GetObj("Effect/PlayerHitEff");
+                GameObject obj = PoolMgr.Instance.GetObj("Effect/PlayerHitEff");
                 obj.transform.position = role.transform.position + Vector3.up * 0.75f;
                 obj.GetComponent<ParticleSystem>().Play();
 

@@ -25,7 +25,7 @@ public class SavePanel : BasePanel
 
         btnClose.onClick.AddListener(() =>
         {
-            BaseManager<MusicManager>.Instance.PlaySound("Click - Activate 5", false);
+            MusicManager.Instance.PlaySound("Click - Activate 5", false);
             UIManager.Instance.HidePanel<SavePanel>();
         });
 
@@ -52,7 +52,7 @@ public class SavePanel : BasePanel
     /// </summary>
     public void SaveDataLogic(Button button, int index)
     {
-        BaseManager<MusicManager>.Instance.PlaySound("Click - Activate 5", false);
+        MusicManager.Instance.PlaySound("Click - Activate 5", false);
 
         secondConfirmPanel = UIManager.Instance.ShowPanel<SecondConfirmForSavePanel>(E_UILayer.Middle);
         Text txtStart = secondConfirmPanel.gameObject.GetComponentInChildren<Text>();

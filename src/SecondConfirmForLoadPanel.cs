@@ -30,20 +30,20 @@ public class SecondConfirmForLoadPanel : BasePanel
     {
         btnClose.onClick.AddListener(() =>
         {
-            BaseManager<MusicManager>.Instance.PlaySound("Click - Activate 5", false);
+            MusicManager.Instance.PlaySound("Click - Activate 5", false);
             UIManager.Instance.HidePanel<SecondConfirmForLoadPanel>();
         });
 
         btnYes.onClick.AddListener(() =>
         {
-            BaseManager<MusicManager>.Instance.PlaySound("Click - Activate 5", false);
+            MusicManager.Instance.PlaySound("Click - Activate 5", false);
 
             StartCoroutine(WaitForLoad());
         });
 
         btnNo.onClick.AddListener(() =>
         {
-            BaseManager<MusicManager>.Instance.PlaySound("Click - Activate 5", false);
+            MusicManager.Instance.PlaySound("Click - Activate 5", false);
             UIManager.Instance.HidePanel<SecondConfirmForLoadPanel>();
         });
     }
@@ -76,16 +76,16 @@ public class SecondConfirmForLoadPanel : BasePanel
     public void LoadSceneAndData()
     {
         UIManager.Instance.CleanPanel<SecondConfirmForLoadPanel>();
-        BaseManager<MusicManager>.Instance.ClearSound();
-        BaseManager<PoolMgr>.Instance.ClearPool();
+        MusicManager.Instance.ClearSound();
+        PoolMgr.Instance.ClearPool();
 
         // 加载场景 TestScene，隐藏主菜单界面
-        BaseManager<SceneMgr>.Instance.LoadSceneAsyn("TestScene", () =>
+        SceneMgr.Instance.LoadSceneAsyn("TestScene", () =>
         {
             UIManager.Instance.HidePanel<BeginPanel>();
             // The slot is read through the index stored by ProvideIndex, which relies on LoadPanel
             // opening this dialog only for slots that exist.
-            BaseManager<MapManager>.Instance.MapDicClear();
+            MapManager.Instance.MapDicClear();
             // 加载存档属性
             PlayerData playerData = GameDataManager.Instance.playerDataDic[index];
             GameDataManager.Instance.currentPlayerData = playerData;
@@ -94,7 +94,7 @@ public class SecondConfirmForLoadPanel : BasePanel
             // Everything below waits for InitMap's callback, so the player spawns only after the
             // saved map is built. The null checks avoid a second FightPanel or InfoPanel when one
             // already exists.
-            BaseManager<MapManager>.Instance.InitMap(playerData.saveMap, () =>
+            MapManager.Instance.InitMap(playerData.saveMap, () =>
             {
                 if (UIManager.Instance.GetPanel<FightPanel>() == null)
                 {
@@ -133,7 +133,7 @@ public class SecondConfirmForLoadPanel : BasePanel
                 player.CanOnWall = playerData.canOnWall;
 
                 // 摄像机跟随
-                BaseManager<CameraManager>.Instance.InitVirtualCamera("FollowCamera", obj);
+                CameraManager.Instance.InitVirtualCamera("FollowCamera", obj);
 
                 Debug.Log("时间为0");
                 // The loaded game starts paused with timeScale 0. The fade and this dialog are

@@ -19,13 +19,13 @@ public class SecondConfirmForSavePanel : BasePanel
     {
         btnClose.onClick.AddListener(() =>
         {
-            BaseManager<MusicManager>.Instance.PlaySound("Click - Activate 5", false);
+            MusicManager.Instance.PlaySound("Click - Activate 5", false);
             UIManager.Instance.HidePanel<SecondConfirmForSavePanel>();
         });
 
         btnYes.onClick.AddListener(() =>
         {
-            BaseManager<MusicManager>.Instance.PlaySound("Click - Activate 5", false);
+            MusicManager.Instance.PlaySound("Click - Activate 5", false);
             // 记录当前玩家属性到 PlayerData类型的playerDataDic中，再由游戏数据方法保存
             RecordPlayerData(index);
             // Saving must come after RecordPlayerData, otherwise the slot would be written with
@@ -36,7 +36,7 @@ public class SecondConfirmForSavePanel : BasePanel
 
         btnNo.onClick.AddListener(() =>
         {
-            BaseManager<MusicManager>.Instance.PlaySound("Click - Activate 5", false);
+            MusicManager.Instance.PlaySound("Click - Activate 5", false);
             UIManager.Instance.HidePanel<SecondConfirmForSavePanel>();
         });
     }
@@ -57,7 +57,7 @@ public class SecondConfirmForSavePanel : BasePanel
         data.playerPositionX = PlayerObject.player.transform.position.x;
         data.playerPositionY = PlayerObject.player.transform.position.y;
 
-        data.saveMap = BaseManager<MapManager>.Instance.GetMapKey(BaseManager<MapManager>.Instance.currentMap);
+        data.saveMap = MapManager.Instance.GetMapKey(MapManager.Instance.currentMap);
         data.objectInteract = PlayerObject.player.objectHasBeenInteract;
         data.enemyHasDeadBeforeRefresh = PlayerObject.player.enemyHasDeadBeforeRefresh;
 

@@ -33,14 +33,14 @@ public class SettingPanel : BasePanel
 
         btnClose.onClick.AddListener(() =>
         {
-            BaseManager<MusicManager>.Instance.PlaySound("Click - Activate 5", false);
+            MusicManager.Instance.PlaySound("Click - Activate 5", false);
             GameDataManager.Instance.SaveMusicData();
             UIManager.Instance.HidePanel<SettingPanel>();
         });
 
         togMusic.onValueChanged.AddListener((bool v) =>
         {
-            BaseManager<MusicManager>.Instance.SetBGMusicOpen(v);
+            MusicManager.Instance.SetBGMusicOpen(v);
             GameDataManager.Instance.musicData.musicOpen = v;
             Debug.Log(soundTest);
             if (soundTest != null)
@@ -51,19 +51,19 @@ public class SettingPanel : BasePanel
         {
             if (soundTest == null || !soundTest.gameObject.activeSelf)
             {
-                BaseManager<MusicManager>.Instance.PlaySound("Open - Close Bag 4", false, false, (AudioSource res) =>
+                MusicManager.Instance.PlaySound("Open - Close Bag 4", false, false, (AudioSource res) =>
                 {
                     soundTest = res;
                 });
             }
 
-            BaseManager<MusicManager>.Instance.SetSoundOpen(v);
+            MusicManager.Instance.SetSoundOpen(v);
             GameDataManager.Instance.musicData.soundOpen = v;
         });
 
         sliderMusic.onValueChanged.AddListener((float v) =>
         {
-            BaseManager<MusicManager>.Instance.ChangeBGMusicValue(v);
+            MusicManager.Instance.ChangeBGMusicValue(v);
             GameDataManager.Instance.musicData.musicValue = v;
         });
 
@@ -71,13 +71,13 @@ public class SettingPanel : BasePanel
         {
             if (soundTest == null || !soundTest.gameObject.activeSelf)
             {
-                BaseManager<MusicManager>.Instance.PlaySound("Open - Close Bag 4", false, false, (AudioSource res) =>
+                MusicManager.Instance.PlaySound("Open - Close Bag 4", false, false, (AudioSource res) =>
                 {
                     soundTest = res;
                 });
             }
 
-            BaseManager<MusicManager>.Instance.ChangeSoundValue(v);
+            MusicManager.Instance.ChangeSoundValue(v);
             GameDataManager.Instance.musicData.soundValue = v;
         });
     }

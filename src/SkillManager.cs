@@ -69,7 +69,7 @@ public class SkillManager : MonoBehaviour
         }
 
         //初始化技能
-        skillObj = BaseManager<PoolMgr>.Instance.GetObj(info.prefabPath);
+        skillObj = PoolMgr.Instance.GetObj(info.prefabPath);
 
         print("释放技能" + info.id);
         SkillDeployer deployer = skillObj.GetComponent<SkillDeployer>();
@@ -108,7 +108,7 @@ public class SkillManager : MonoBehaviour
     /// </summary>
     public void StoreSkillPrefab(SkillProperty info)
     {
-        BaseManager<PoolMgr>.Instance.PushObj(skillObj);
+        PoolMgr.Instance.PushObj(skillObj);
 
         //结束技能状态
         playerObject.isSkill = false;
