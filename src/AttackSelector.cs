@@ -4,22 +4,22 @@ using UnityEngine;
 
 public class AttackSelector
 {
-    public List<RoleObject> CheckAttackSelector(SkillProperty info, Transform skillTranform)
+    public List<RoleObject> CheckAttackSelector(SkillProperty info, Transform skillTransform)
     {
         switch (info.selectorType)
         {
             case E_Skill_Selector_Type.Line:
-                return RectRangeChecker(info, skillTranform);
+                return RectRangeChecker(info, skillTransform);
             case E_Skill_Selector_Type.Circle:
-                return CircleRangeChecker(info, skillTranform);
+                return CircleRangeChecker(info, skillTransform);
             case E_Skill_Selector_Type.Sector:
-                return SectorRangeChecker(info, skillTranform);
+                return SectorRangeChecker(info, skillTransform);
             default:
                 throw new ArgumentException("Invalid range type");
         }
     }
 
-    public bool CheckLegelTarget(Collider2D obj, Transform skillCaster)
+    public bool CheckLegalTarget(Collider2D obj, Transform skillCaster)
     {
         //当父对象还是空时
         if (obj.transform.parent == null)
@@ -54,12 +54,12 @@ public class AttackSelector
         List<RoleObject> roleObjects = new List<RoleObject>();
 
         
-        string[] rangeDate = info.checkRange.Split(',');
+        string[] rangeData = info.checkRange.Split(',');
 
-        float offsetX = float.Parse(rangeDate[0]) * (info.owner.GetComponentInChildren<SpriteRenderer>().flipX ? -1 : 1);
-        float offsetY = float.Parse(rangeDate[1]);
-        float rectW = float.Parse(rangeDate[2]);
-        float rectH = float.Parse(rangeDate[3]);
+        float offsetX = float.Parse(rangeData[0]) * (info.owner.GetComponentInChildren<SpriteRenderer>().flipX ? -1 : 1);
+        float offsetY = float.Parse(rangeData[1]);
+        float rectW = float.Parse(rangeData[2]);
+        float rectH = float.Parse(rangeData[3]);
 
         //骑士的坐标+偏移量
         Vector2 center = new Vector2(skillCaster.position.x + offsetX, skillCaster.position.y + offsetY);
@@ -72,7 +72,7 @@ public class AttackSelector
         //遍历碰撞到的物体
         foreach (var obj in objectsInRange)
         {
-            if (CheckLegelTarget(obj, skillCaster))
+            if (CheckLegalTarget(obj, skillCaster))
             {
                 Debug.Log(obj.name);
                 roleObjects.Add(obj.transform.parent.GetComponent<RoleObject>());
@@ -88,18 +88,18 @@ public class AttackSelector
         //最终需要返回的结果
         List<RoleObject> roleObjects = new List<RoleObject>();
 
-        string[] rangeDate = info.checkRange.Split(',');
+        string[] rangeData = info.checkRange.Split(',');
 
-        float offsetX = float.Parse(rangeDate[0]) * (info.owner.GetComponentInChildren<SpriteRenderer>().flipX ? -1 : 1);
-        float offsetY = float.Parse(rangeDate[1]);
-        float radius = float.Parse(rangeDate[2]);
+        float offsetX = float.Parse(rangeData[0]) * (info.owner.GetComponentInChildren<SpriteRenderer>().flipX ? -1 : 1);
+        float offsetY = float.Parse(rangeData[1]);
+        float radius = float.Parse(rangeData[2]);
 
         //检测范围内的碰撞体
         Collider2D[] objectsInRange = Physics2D.OverlapCircleAll(new Vector2(skillCaster.position.x + offsetX, skillCaster.position.y + offsetY), radius);
         //遍历碰撞到的物体
         foreach (var obj in objectsInRange)
         {
-            if (CheckLegelTarget(obj, skillCaster))
+            if (CheckLegalTarget(obj, skillCaster))
             {
                 Debug.Log(obj.name);
                 roleObjects.Add(obj.transform.parent.GetComponent<RoleObject>());
@@ -116,12 +116,12 @@ public class AttackSelector
         //最终需要返回的结果
         List<RoleObject> roleObjects = new List<RoleObject>();
 
-        string[] rangeDate = info.checkRange.Split(',');
+        string[] rangeData = info.checkRange.Split(',');
 
-        float offsetX = float.Parse(rangeDate[0]) * (info.owner.GetComponentInChildren<SpriteRenderer>().flipX ? -1 : 1);
-        float offsetY = float.Parse(rangeDate[1]);
-        float radius = float.Parse(rangeDate[2]);
-        float angle = float.Parse(rangeDate[3]);
+        float offsetX = float.Parse(rangeData[0]) * (info.owner.GetComponentInChildren<SpriteRenderer>().flipX ? -1 : 1);
+        float offsetY = float.Parse(rangeData[1]);
+        float radius = float.Parse(rangeData[2]);
+        float angle = float.Parse(rangeData[3]);
 
         //扇形圆心：骑士的坐标+偏移量
         Vector2 center = new Vector2(skillCaster.position.x + offsetX, skillCaster.position.y + offsetY);
@@ -133,7 +133,7 @@ public class AttackSelector
 
         foreach (var obj in objectsInRange)
         {
-            if (CheckLegelTarget(obj, skillCaster))
+            if (CheckLegalTarget(obj, skillCaster))
             {
                 RoleObject roleObject = obj.transform.parent.GetComponent<RoleObject>();
 

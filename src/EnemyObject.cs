@@ -75,7 +75,7 @@ public class EnemyObject : RoleObject
         //更新敌人血条显示位置
         if (isShowHP)
         {
-            fightPanel.UpdateEnemyHPPostion(enemyHP, this);
+            fightPanel.UpdateEnemyHPPosition(enemyHP, this);
         }
 
         //玩家超载模式影响
@@ -118,7 +118,7 @@ public class EnemyObject : RoleObject
 
         enemyHP = PoolMgr.Instance.GetObj("UI/Component/imgEnemyHP");
         enemyHP.transform.SetParent(UIManager.Instance.bottomLayer.transform);
-        fightPanel.UpdateEnemyHPPostion(enemyHP, this);
+        fightPanel.UpdateEnemyHPPosition(enemyHP, this);
         isShowHP = true; //用于判定当前敌人的血量信息已经被显示
 
         if (hideEnemyHPCoroutine != null)
@@ -161,7 +161,7 @@ public class EnemyObject : RoleObject
 
     public override void Attack()
     {
-        ChangeAciton(E_Action_Type.Atk);
+        ChangeAction(E_Action_Type.Atk);
     }
 
     public void AtkSkill(int id)

@@ -73,12 +73,12 @@ public class EnemySkillDeployer : MonoBehaviour
 
     public PlayerObject RectangleCheckRange()
     {
-        string[] rangeDate = skillInfo.f_check_Range.Split(',');
+        string[] rangeData = skillInfo.f_check_Range.Split(',');
 
-        float offsetX = float.Parse(rangeDate[0]) * (owner.GetComponentInChildren<SpriteRenderer>().flipX ? -1 : 1);
-        float offsetY = float.Parse(rangeDate[1]);
-        float rectW = float.Parse(rangeDate[2]);
-        float rectH = float.Parse(rangeDate[3]);
+        float offsetX = float.Parse(rangeData[0]) * (owner.GetComponentInChildren<SpriteRenderer>().flipX ? -1 : 1);
+        float offsetY = float.Parse(rangeData[1]);
+        float rectW = float.Parse(rangeData[2]);
+        float rectH = float.Parse(rangeData[3]);
 
         //拥有者的坐标+偏移量
         Vector2 center = new Vector2(owner.transform.position.x + this.transform.position.x + offsetX, owner.transform.position.y + this.transform.position.y +offsetY);
@@ -91,7 +91,7 @@ public class EnemySkillDeployer : MonoBehaviour
         //遍历碰撞到的物体
         foreach (var obj in objectsInRange)
         {
-            if (CheckLegelTarget(obj))
+            if (CheckLegalTarget(obj))
             {
                 Debug.Log(obj.name);
                 return obj.transform.parent.GetComponent<PlayerObject>();
@@ -101,7 +101,7 @@ public class EnemySkillDeployer : MonoBehaviour
         return null;
     }
 
-    public bool CheckLegelTarget(Collider2D obj)
+    public bool CheckLegalTarget(Collider2D obj)
     {
         //当父对象还是空时
         if (obj.transform.parent == null)

@@ -153,7 +153,7 @@ public class FightPanel : BasePanel
     /// </summary>
     /// <param name="obj"></param>
     /// <param name="enemyObject"></param>
-    public void UpdateEnemyHPPostion(GameObject obj, EnemyObject enemyObject)
+    public void UpdateEnemyHPPosition(GameObject obj, EnemyObject enemyObject)
     {
         Vector3 screenpoint = Camera.main.WorldToScreenPoint(enemyObject.transform.position + Vector3.up * 1);
         obj.GetComponent<RectTransform>().position = screenpoint;
@@ -178,7 +178,7 @@ public class FightPanel : BasePanel
     /// 更新允许技能UI
     /// </summary>
     /// <param name="isSkill"></param>
-    public void UpdateIsSKill(bool isSkill)
+    public void UpdateIsSkill(bool isSkill)
     {
         imgIsSkill.gameObject.SetActive(isSkill);
     }
@@ -225,7 +225,7 @@ public class FightPanel : BasePanel
         tempDamageValue = null;
     }
 
-    public void UpdateItemPostion(GameObject obj, InteractableObject item)
+    public void UpdateItemPosition(GameObject obj, InteractableObject item)
     {
         Vector3 screenpoint = Camera.main.WorldToScreenPoint(item.transform.position + Vector3.up * 1.5f);
         obj.GetComponent<RectTransform>().position = screenpoint;

@@ -17,7 +17,7 @@ public class FollowDeployer : SkillDeployer
         originScale = transform.localScale;
     }
 
-    public override void DepolySkill()
+    public override void DeploySkill()
     {
         transform.SetParent(skillData.owner.transform);
         transform.localPosition = originPosition;                                   //位置

@@ -15,7 +15,7 @@ public class InteractableChest : InteractableObject
     {
         base.Awake();
         animator = GetComponent<Animator>();
-        prioity = 1; //指代三个交互对象的优先级
+        priority = 1; //指代三个交互对象的优先级
     }
 
     //宝箱的编码
@@ -48,7 +48,7 @@ public class InteractableChest : InteractableObject
     }
 
     //特殊宝箱效果触发
-    public override void InterationImpact(PlayerObject player)
+    public override void InteractionImpact(PlayerObject player)
     {
         if (id == 104)
         {

@@ -18,7 +18,7 @@ public class InteractableDoor : InteractableObject
     protected override void Awake()
     {
         base.Awake();
-        prioity = 0; //指代三个交互对象的优先级
+        priority = 0; //指代三个交互对象的优先级
     }
 
     //门的编码
@@ -39,7 +39,7 @@ public class InteractableDoor : InteractableObject
     }
 
     //触发条件不再有关键词控制，交互对象统一激活
-    public override void InterationImpact(PlayerObject player)
+    public override void InteractionImpact(PlayerObject player)
     {
         if(isFinalDoor)
         {

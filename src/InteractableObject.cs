@@ -13,7 +13,7 @@ public abstract class InteractableObject : MonoBehaviour
     public bool isCollide;
 
     //交互对象的优先级
-    public int prioity;
+    public int priority;
 
     //出生地
     public Vector2 bornPos;
@@ -21,7 +21,7 @@ public abstract class InteractableObject : MonoBehaviour
     public FightPanel fightPanel;
 
     //触发交互效果
-    public abstract void InterationImpact(PlayerObject player);
+    public abstract void InteractionImpact(PlayerObject player);
 
     //拆分Awake函数，便于其他类继承
     protected virtual void Awake()
@@ -38,16 +38,16 @@ public abstract class InteractableObject : MonoBehaviour
         //交互对象图标实时更新UI
         if (isCollide == true)
         {
-            fightPanel.UpdateItemPostion(interactableIcon, this); //假设有多个交互图标，如果用场景中的图标，那么其他图标此时会被销毁
+            fightPanel.UpdateItemPosition(interactableIcon, this); //假设有多个交互图标，如果用场景中的图标，那么其他图标此时会被销毁
         }
     }
 
-    public virtual void Interation(PlayerObject player)
+    public virtual void Interaction(PlayerObject player)
     {
         isCollide = false;
         canInteractable = false;
         PoolMgr.Instance.PushObj(interactableIcon);
-        InterationImpact(player);
+        InteractionImpact(player);
     }
 
     private void OnTriggerEnter2D(Collider2D other)
@@ -63,7 +63,7 @@ public abstract class InteractableObject : MonoBehaviour
         {
             interactableIcon = PoolMgr.Instance.GetObj("UI/Component/imgInteractableIcon");
             interactableIcon.transform.SetParent(UIManager.Instance.bottomLayer.transform);
-            fightPanel.UpdateItemPostion(interactableIcon, this);
+            fightPanel.UpdateItemPosition(interactableIcon, this);
             isCollide = true;
 
             //将当前对象加入检测碰撞盒中

@@ -20,7 +20,7 @@ public class OriginDeployer : SkillDeployer
         originScale = transform.localScale;
     }
 
-    public override void DepolySkill()
+    public override void DeploySkill()
     {
         tempPosition = skillData.owner.transform.position;
         transform.position = tempPosition;

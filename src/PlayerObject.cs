@@ -131,7 +131,7 @@ public class PlayerObject : RoleObject
             {
                 if (item.canInteractable)
                 {
-                    if (closeObject == null || item.prioity > closeObject.prioity)
+                    if (closeObject == null || item.priority > closeObject.priority)
                     {
                         closeObject = item;
                     }
@@ -139,7 +139,7 @@ public class PlayerObject : RoleObject
             }
             if (closeObject != null)
             {
-                closeObject.Interation(this);
+                closeObject.Interaction(this);
                 interactableObjectList.Remove(closeObject);
             }
         }
@@ -459,7 +459,7 @@ public class PlayerObject : RoleObject
         {
             skillManager.GenerateSkill(skillManager.skills[id]);
             isSkill = true;
-            UIManager.Instance.GetPanel<FightPanel>().UpdateIsSKill(true);
+            UIManager.Instance.GetPanel<FightPanel>().UpdateIsSkill(true);
             if (id == 1) StartCoroutine(Flash());
         }
 

@@ -57,11 +57,11 @@ public abstract class RoleObject : MonoBehaviour
             rb.velocity = new Vector2(moveDir.x * moveSpeed, rb.velocity.y);
             if (moveDir.x == 0)
             {
-                ChangeAciton(E_Action_Type.Idle);
+                ChangeAction(E_Action_Type.Idle);
             }
             else
             {
-                ChangeAciton(E_Action_Type.Move);
+                ChangeAction(E_Action_Type.Move);
             }
 
             CheckBodyDir();
@@ -84,7 +84,7 @@ public abstract class RoleObject : MonoBehaviour
 
 
     // 角色动作切换
-    protected void ChangeAciton(E_Action_Type type)
+    protected void ChangeAction(E_Action_Type type)
     {
         switch (type)
         {

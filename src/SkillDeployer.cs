@@ -19,7 +19,7 @@ public abstract class SkillDeployer : MonoBehaviour
     //攻击对象选择
     protected AttackSelector attackSelector = new AttackSelector();
 
-    public abstract void DepolySkill();
+    public abstract void DeploySkill();
     protected virtual void Awake()
     {
         impactEffect = new ImpactEffect(this);

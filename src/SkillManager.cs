@@ -74,7 +74,7 @@ public class SkillManager : MonoBehaviour
         print("释放技能" + info.id);
         SkillDeployer deployer = skillObj.GetComponent<SkillDeployer>();
         deployer.skillData = info;
-        deployer.DepolySkill();
+        deployer.DeploySkill();
 
         //存储预制
         if (skillCoroutine != null)
@@ -112,6 +112,6 @@ public class SkillManager : MonoBehaviour
 
         //结束技能状态
         playerObject.isSkill = false;
-        UIManager.Instance.GetPanel<FightPanel>().UpdateIsSKill(false);
+        UIManager.Instance.GetPanel<FightPanel>().UpdateIsSkill(false);
     }
 }
